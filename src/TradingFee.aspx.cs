@@ -1,0 +1,104 @@
+using System;
+using System.Data;
+using System.Configuration;
+using System.Linq;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using DevExpress.Web.ASPxGridView.Export;
+using DevExpress.Web.ASPxGridView;
+using DevExpress.Web.ASPxClasses;
+
+
+
+public partial class management_TradingFee : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
+{
+    DBEngine oDBEngine = new DBEngine(String.Empty);
+    protected DevExpress.Web.ASPxEditors.ASPxComboBox cmbExport;
+    protected DevExpress.Web.ASPxGridView.ASPxGridView ServiceTaxGrid;
+    protected System.Web.UI.WebControls.SqlDataSource ServiceTaxDataSource;
+    protected DevExpress.Web.ASPxGridView.Export.ASPxGridViewExporter exporter;
+    protected System.Web.UI.HtmlControls.HtmlForm form1;
+    
+    protected void Page_PreInit(object sender, EventArgs e)
+    {
+        if (!IsPostBack)
+        {
+            string url = System.Web.HttpContext.Current.Request.Url.ToString();
+            oDBEngine.Call_CheckPageaccessebility(url);
+        }
+    }
+    protected void Page_Load(object sender, EventArgs e)
+    {
+
+        if (System.Web.HttpContext.Current.Session["userid"] == null)
+        {
+            Page.ClientScript.RegisterStartupScript(GetType(), "SighOff", "<script>SignOff();</script>");
+
+        }
+        DBEngine Obj = new DBEngine(System.Configuration.ConfigurationSettings.AppSettings["DBConnectionDefault"]);
+        
+        string exch = "0";
+        string[,] exch_internalId = Obj.GetFieldValue("(select A.EXCH_INTERNALID AS exch_internalId ,isnull((TME.EXH_ShortName + '-' + A.EXCH_SEGMENTID),exch_membershipType) AS segment_name from (SELECT TMCE.* FROM TBL_MASTER_COMPANYEXCHANGE AS TMCE WHERE  TMCE.EXCH_COMPID='" + Session["LastCompany"].ToString() + "' ) AS A LEFT OUTER JOIN   TBL_MASTER_EXCHANGE AS TME ON TME.EXH_CNTID=A.EXCH_EXCHID) as K", "exch_internalId", " ltrim(rtrim(segment_name)) in(select ltrim(rtrim(seg_name)) from tbl_master_segment where seg_id='" + HttpContext.Current.Session["userlastsegment"].ToString() + "')", 1);
+        if (exch_internalId[0, 0] != "n")
+        {
+            exch = exch_internalId[0, 0];
+        }
+        ServiceTaxDataSource.SelectCommand = "SELECT b.*,c.ddd FROM (SELECT a.*,MC.cmp_Name  FROM (SELECT ST.TradingFee_CompanyID,ST.TradingFee_ID,Convert(varchar(12),TradingFee_DateTo,106) as TradingFee_DateTo,cast(TradingFee_Rate as decimal(10,4))as TradingFee_Rate,Convert(varchar(12),TradingFee_DateFrom,106) as TradingFee_DateFrom,isnull((select Products_Name from Master_Products as prd where prd.Products_ID=ST.TradingFee_ProductID),'All')as Product,isnull((select Exchange_Name from Master_Exchange as exc where exc.Exchange_ID=ST.TradingFee_ExchangeID),'')as Exchange,isnull((select Currency_Name from Master_Currency as cur where cur.Currency_ID=ST.TradingFee_ChargeCurrency),'')as currency,  case when st.TradingFee_STApplicable='Y' then 'Yes' else 'No' end as STApplicable, st.TradingFee_SegmentID as TradingFee_SegmentID,(select ChargeGroup_Name from Master_ChargeGroup as mcg where mcg.ChargeGroup_Code=ST.TradingFee_GroupCode and mcg.ChargeGroup_Type='2')as r FROM Config_TradingFee AS ST) AS a LEFT OUTER JOIN tbl_master_company as MC ON a.TradingFee_CompanyID=MC.cmp_internalid)as b LEFT OUTER JOIN(SELECT TMCE.exch_internalID,convert(varchar,TME.exh_shortName)+'_' +convert(varchar,TMCE.exch_segmentId) as 'ddd' FROM tbl_master_companyExchange AS TMCE LEFT OUTER JOIN  tbl_master_exchange AS TME ON TME.exh_cntId=TMCE.exch_exchId) AS C ON b.TradingFee_SegmentID=c.exch_internalID where  TradingFee_SegmentID=" + exch;
+        ServiceTaxGrid.DataBind();
+        Page.ClientScript.RegisterStartupScript(GetType(), "heightL", "<script>height();</script>");
+    }
+
+    protected void cmbExport_SelectedIndexChanged(Object sender, EventArgs e)
+    {
+
+        int values = int.Parse(cmbExport.SelectedItem.Value.ToString());
+        switch (values)
+        {
+            case 1:
+                exporter.WritePdfToResponse();
+                break;
+            case 2:
+                exporter.WriteXlsToResponse();
+                break;
+            case 3:
+                exporter.WriteRtfToResponse();
+                break;
+            case 4:
+                exporter.WriteCsvToResponse();
+                break;
+        }
+    }
+    protected System.Web.Profile.DefaultProfile Profile
+    {
+        get { return (System.Web.Profile.DefaultProfile)Context.Profile; }
+    }
+    protected ASP.global_asax ApplicationInstance
+    {
+        get { return (ASP.global_asax)this.Context.ApplicationInstance; }
+    }
+
+
+    protected void ServiceTaxGrid_CustomCallback(object sender, ASPxGridViewCustomCallbackEventArgs e)
+    {
+        ServiceTaxGrid.ClearSort();
+        ServiceTaxGrid.DataBind();
+    }
+    protected void ServiceTaxGrid_CustomJSProperties(object sender, ASPxGridViewClientJSPropertiesEventArgs e)
+    {
+        e.Properties["cpEND"] = "2";
+    }
+    protected void ServiceTaxGrid_CommandButtonInitialize(object sender, ASPxGridViewCommandButtonEventArgs e)
+    {
+        int key = e.VisibleIndex;
+        string a;
+        a = ServiceTaxGrid.GetRowValues(key, "TradingFee_DateTo").ToString();
+        if (a != "")
+        {
+            e.Enabled = false;
+        }
+    }
+}

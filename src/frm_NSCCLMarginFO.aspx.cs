@@ -1,0 +1,218 @@
+using System;
+using System.Configuration;
+using System.Data;
+using System.IO;
+using System.Data.OleDb;
+using DBOperations.BussinessLogic;
+using System.Net.Mail;
+using System.Data.SqlClient;
+using System.Web.Security;
+using System.Web;
+using System.Web.Configuration;
+
+public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
+{
+    #region Variables
+
+    public string[] InputName = new string[20];
+    public string[] InputType = new string[20];
+    public string[] InputValue = new string[20];
+    public string[] InputName1 = new string[20];
+    public string[] InputType1 = new string[20];
+    public string[] InputValue1 = new string[20];
+
+
+
+    DataTable dt1 = new DataTable();
+    FileInfo FIICXCSV;
+    private string FilePath = "";
+    DBEngine oDBEngine = new DBEngine(string.Empty);
+    private static string path, path1, FileName, s, time, cannotParse;
+
+    #endregion
+
+    #region PAGE LOAD & TOP RIGHT PANEL
+
+    protected void Page_PreInit(object sender, EventArgs e)
+    {
+        if (!IsPostBack)
+        {
+            string Path = HttpContext.Current.Request.Url.ToString();
+          oDBEngine.Call_CheckPageaccessebility(Path);
+        }
+    }
+
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        if (HttpContext.Current.Session["userid"] == null)
+        {
+            this.Page.ClientScript.RegisterStartupScript(this.GetType(), "SighOff", "<script>SignOff();</script>");
+
+        }
+        this.Page.ClientScript.RegisterStartupScript(this.GetType(), "heightL", "<script>height();</script>");
+        trYesNo.Visible = false;
+
+        if (!IsPostBack)
+        {
+            if (HttpContext.Current.Session["usersegid"] == null || HttpContext.Current.Session["LastCompany"].ToString().Trim() == "")
+            {
+                this.Page.ClientScript.RegisterStartupScript(this.GetType(), "PageScript", "<script language='javascript'>parent.URL();</script>");
+            }
+        }
+    }
+    #endregion
+
+
+
+    protected void BtnSave_Click(object sender, EventArgs e)
+    {
+        try
+        {
+            if (MarketStatsSelectFile.FileContent.Length != 0)
+            {
+                path = string.Empty;
+                path1 = string.Empty;
+                FileName = string.Empty;
+                s = string.Empty;
+                time = string.Empty;
+                cannotParse = string.Empty;
+                TransctionDescription td = new TransctionDescription();
+                FilePath = System.IO.Path.GetFullPath(MarketStatsSelectFile.PostedFile.FileName);
+                FileName = System.IO.Path.GetFileName(FilePath);
+                hdfname.Value = FileName;
+                string savedPath = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName);
+                MarketStatsSelectFile.PostedFile.SaveAs(savedPath);
+                FileInfo fi = new FileInfo(savedPath);
+
+                path = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], FileName);
+                FIICXCSV = new FileInfo(savedPath);
+                File.Copy(savedPath, path, true);
+
+                ClearArray();
+
+                #region Importing NSCCL Margin Report FO
+                
+                DBEngine DB = new DBEngine(ConfigurationSettings.AppSettings["DBConnectionDefault"]);
+
+                InputName[0] = "COMPANY_ID";
+                InputName[1] = "SegmentId";
+                InputName[2] = "ModifyUser";
+                InputName[3] = "FilePath";
+
+
+                InputType[0] = "V";
+                InputType[1] = "I";
+                InputType[2] = "I";
+                InputType[3] = "V";
+
+
+                InputValue[0] = HttpContext.Current.Session["LastCompany"].ToString().Trim();
+                InputValue[1] = HttpContext.Current.Session["usersegid"].ToString().Trim();
+                InputValue[2] = Session["userid"].ToString();
+                InputValue[3] = path.ToString().Trim();
+
+              
+
+                SQLProcedures.SelectProcedureArr("[Import_NSCCL_MarginReportFO]", InputName, InputType, InputValue);
+
+
+
+                if (File.Exists(savedPath))
+                {
+                    File.Delete(savedPath);
+                }
+
+                if (File.Exists(path))
+                {
+                    File.Delete(path);
+                }
+
+                #endregion
+                this.Page.ClientScript.RegisterStartupScript(this.GetType(), "PageScript", "<script language='javascript'>alert('File Imported Successfully!');</script>");
+            }
+            else
+            {
+                this.Page.ClientScript.RegisterStartupScript(this.GetType(), "PageScript", "<script language='javascript'>alert('Selected File Cannot Be Blank!');</script>");
+
+            }
+        }
+        catch (Exception)
+        {
+        }
+    }
+
+    public void ClearArray()
+    {
+        Array.Clear(InputName, 0, InputName.Length - 1);
+        Array.Clear(InputType, 0, InputType.Length - 1);
+        Array.Clear(InputValue, 0, InputValue.Length - 1);
+    }
+
+    #region  Yes No BUTTON
+
+    protected void btnYes_Click(object sender, EventArgs e)
+    {
+        FileName = hdfname.Value;
+
+        if (File.Exists(Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName)))
+        {
+            File.Delete(Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName));
+            path = string.Empty;
+            path1 = string.Empty;
+            FileName = string.Empty;
+            s = string.Empty;
+            time = string.Empty;
+            cannotParse = string.Empty;
+            TransctionDescription td = new TransctionDescription();
+            FileName = hdfname.Value;
+            string savedPath = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName);
+            MarketStatsSelectFile.PostedFile.SaveAs(savedPath);
+            FileInfo fi = new FileInfo(savedPath);
+
+            path = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], FileName);
+            FIICXCSV = new FileInfo(savedPath);
+            File.Copy(savedPath, path, true);
+
+            ClearArray();
+
+            #region Importing NSCCL Margin Report FO
+
+            DBEngine DB = new DBEngine(ConfigurationSettings.AppSettings["DBConnectionDefault"]);
+
+            InputName[0] = "COMPANY_ID";
+            InputName[1] = "SegmentId";
+            InputName[2] = "ModifyUser";
+            InputName[3] = "FilePath";
+
+
+            InputType[0] = "V";
+            InputType[1] = "I";
+            InputType[2] = "I";
+            InputType[3] = "V";
+
+
+            InputValue[0] = HttpContext.Current.Session["LastCompany"].ToString().Trim();
+            InputValue[1] = HttpContext.Current.Session["usersegid"].ToString().Trim();
+            InputValue[2] = Session["userid"].ToString();
+            InputValue[3] = path.ToString().Trim();
+
+            SQLProcedures.SelectProcedureArr("[Import_NSCCL_MarginReportFO]", InputName, InputType, InputValue);
+          
+
+         
+
+            #endregion
+
+            trYesNo.Visible = false;
+
+            this.Page.ClientScript.RegisterStartupScript(this.GetType(), "PageScript", "<script language='javascript'>alert('Import Successfully!');</script>");
+        }
+    }
+
+
+    protected void btnNo_Click(object sender, EventArgs e)
+    {
+        trYesNo.Visible = false;
+    }
+    #endregion
+}
