@@ -15,7 +15,7 @@ public partial class management_FXCoversionMarginRateEntry : System.Web.UI.Page,
     DBEngine oDBEngine = new DBEngine(string.Empty);
 
 
-    protected void Page_preinit(object sender, EventArgs e)
+    protected void Page_PreInit(object sender, EventArgs e)
     {
         string[] FormName={"null"};
         OGM = new GenericMethod();

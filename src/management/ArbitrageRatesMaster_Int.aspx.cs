@@ -27,7 +27,7 @@ public class Management_ArbitrageRatesMaster_Int : System.Web.UI.Page, IRequires
     DBEngine oDBEngine = new DBEngine("");
     System.Data.DataTable dt = new System.Data.DataTable();
     System.Data.DataSet ds = new System.Data.DataSet();
-    protected void Page_preinit(object sender, EventArgs e)
+    protected void Page_PreInit(object sender, EventArgs e)
     {
         string[] RequestString = { "null"};
 

@@ -1,0 +1,47 @@
+// Client functions shared by the pages: signing off, and the type-ahead lists that fill the
+// hidden ID fields (AjaxList.ashx).
+var siteRoot = (function () {
+    var s = document.getElementsByTagName('script');
+    return s[s.length - 1].src.replace(/js\/common\.js.*$/, '');
+})();
+
+function SignOff() {
+    window.location.href = siteRoot + 'Login.aspx?ReturnUrl=' + encodeURIComponent(location.pathname + location.search);
+}
+
+// Shows the entries of the list that match the letters typed in box; picking one puts its
+// name in the box and its ID in the hidden field.
+function showAjaxList(box, list, hiddenId) {
+    var hidden = document.getElementById(hiddenId);
+    var menu = document.getElementById(box.id + '_list');
+    if (!menu) {
+        menu = document.createElement('div');
+        menu.id = box.id + '_list';
+        menu.style.cssText = 'position:absolute;background:#fff;border:1px solid #999;z-index:99';
+        box.parentNode.insertBefore(menu, box.nextSibling);
+    }
+    if (hidden) hidden.value = '';
+    var xhr = new XMLHttpRequest();
+    xhr.open('GET', siteRoot + 'AjaxList.ashx?list=' + list + '&q=' + encodeURIComponent(box.value));
+    xhr.onload = function () {
+        menu.innerHTML = '';
+        if (xhr.status != 200) return;
+        JSON.parse(xhr.responseText).forEach(function (entry) {
+            var item = document.createElement('div');
+            item.textContent = entry.text;
+            item.style.cursor = 'pointer';
+            item.onclick = function () {
+                box.value = entry.text;
+                if (hidden) hidden.value = entry.id;
+                menu.innerHTML = '';
+            };
+            menu.appendChild(item);
+        });
+    };
+    xhr.send();
+}
+
+function CallAjax(box, method, e, list) { showAjaxList(box, list || method, box.id + '_hidden'); }
+function CallAjaxForTrader(box, list, e) { showAjaxList(box, list, box.id + '_hidden'); }
+function CallAjaxGroupID(box, list, e) { showAjaxList(box, list, 'HiddenGroupID'); }
+function CallAjaxBranchID(box, list, e) { showAjaxList(box, list, 'HiddenBranchID'); }

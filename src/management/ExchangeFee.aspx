@@ -1,0 +1,70 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="management_ExchangeFee" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+  <title>Exchange Fees</title>
+  <script type="text/javascript" src="../js/common.js"></script>
+  <script type="text/javascript">
+    function ShowFilter() { grid.PerformCallback('s'); }
+    function ShowAll() { grid.PerformCallback('All'); }
+  </script>
+</head>
+<body>
+<form id="form1" runat="server">
+<table width="100%">
+  <tr><td><h3>Exchange Fees</h3></td></tr>
+  <tr>
+    <td>
+      <a href="javascript:ShowFilter();">Show Filter</a> | <a href="javascript:ShowAll();">All Records</a>
+      &nbsp;
+      <dxe:ASPxComboBox ID="cmbExport" runat="server" AutoPostBack="True" OnSelectedIndexChanged="cmbExport_SelectedIndexChanged">
+        <Items>
+          <dxe:ListEditItem Text="Export to" Value="0" />
+          <dxe:ListEditItem Text="PDF" Value="1" />
+          <dxe:ListEditItem Text="XLS" Value="2" />
+          <dxe:ListEditItem Text="RTF" Value="3" />
+          <dxe:ListEditItem Text="CSV" Value="4" />
+        </Items>
+      </dxe:ASPxComboBox>
+    </td>
+  </tr>
+  <tr>
+    <td>
+  <dxwgv:ASPxGridView ID="ServiceTaxGrid" runat="server" ClientInstanceName="grid" KeyFieldName="ExchangeFee_ID" Width="100%"
+    DataSourceID="ServiceTaxDataSource" OnCustomCallback="ServiceTaxGrid_CustomCallback"
+    OnCustomJSProperties="ServiceTaxGrid_CustomJSProperties" OnCommandButtonInitialize="ServiceTaxGrid_CommandButtonInitialize">
+    <Columns>
+      <dxwgv:GridViewDataTextColumn FieldName="cmp_Name" Caption="Company" VisibleIndex="0" />
+      <dxwgv:GridViewDataTextColumn FieldName="ddd" Caption="Segment" VisibleIndex="1" />
+      <dxwgv:GridViewDataTextColumn FieldName="Product" Caption="Product" VisibleIndex="2" />
+      <dxwgv:GridViewDataTextColumn FieldName="Exchange" Caption="Exchange" VisibleIndex="3" />
+      <dxwgv:GridViewDataTextColumn FieldName="currency" Caption="Currency" VisibleIndex="4" />
+      <dxwgv:GridViewDataTextColumn FieldName="r" Caption="Charge Group" VisibleIndex="5" />
+      <dxwgv:GridViewDataTextColumn FieldName="ExchangeFee_Rate" Caption="Rate" VisibleIndex="6" />
+      <dxwgv:GridViewDataTextColumn FieldName="ExchangeFee_DateFrom" Caption="Date From" VisibleIndex="7" />
+      <dxwgv:GridViewDataTextColumn FieldName="ExchangeFee_DateTo" Caption="Date To" VisibleIndex="8" />
+      <dxwgv:GridViewDataTextColumn FieldName="STApplicable" Caption="Service Tax" VisibleIndex="9" />
+      <dxwgv:GridViewCommandColumn Caption="Delete" VisibleIndex="10">
+        <DeleteButton Visible="True" />
+      </dxwgv:GridViewCommandColumn>
+      <dxwgv:GridViewDataTextColumn FieldName="ExchangeFee_ID" Caption="ID" Visible="False" />
+      <dxwgv:GridViewDataTextColumn FieldName="ExchangeFee_CompanyID" Caption="Company ID" Visible="False" />
+      <dxwgv:GridViewDataTextColumn FieldName="ExchangeFee_SegmentID" Caption="Segment ID" Visible="False" />
+    </Columns>
+    <Settings ShowFilterRow="False" />
+  </dxwgv:ASPxGridView>
+    </td>
+  </tr>
+</table>
+<%-- The code sets SelectCommand; the grid deletes an open row (one without a date-to) through DeleteCommand. --%>
+<asp:SqlDataSource ID="ServiceTaxDataSource" runat="server" ConnectionString="<%$ AppSettings:DBConnectionDefault %>"
+  ProviderName="System.Data.SqlClient"
+  DeleteCommand="DELETE FROM Config_ExchangeFee WHERE ExchangeFee_ID=@ExchangeFee_ID AND ExchangeFee_DateTo IS NULL">
+  <DeleteParameters>
+    <asp:Parameter Name="ExchangeFee_ID" Type="Int32" />
+  </DeleteParameters>
+</asp:SqlDataSource>
+<dxexp:ASPxGridViewExporter ID="exporter" runat="server" GridViewID="ServiceTaxGrid" />
+</form>
+</body>
+</html>

@@ -1,0 +1,20 @@
+namespace Site.Tests;
+
+public class TypeAheadTests
+{
+    [Fact]
+    public void CurrencyListOffersTheMatchingCurrencyWithItsId()
+    {
+        var list = WebForm.SignIn().Get("AjaxList.ashx?list=Currency&q=us");
+        Assert.Contains("{\"id\":\"2~USD\",\"text\":\"USD - US Dollar\"}", list.Html);
+        Assert.DoesNotContain("EUR", list.Html);
+    }
+
+    [Fact]
+    public void ListAnswersNoOneWhoIsNotSignedIn()
+    {
+        var list = new WebForm().Get("AjaxList.ashx?list=Currency&q=US");
+        Assert.Equal(403, (int)list.Response.StatusCode);
+        Assert.DoesNotContain("USD", list.Html);
+    }
+}
