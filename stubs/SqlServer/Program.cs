@@ -61,9 +61,9 @@ static class Program
                 new NpgsqlCommand(SetupSql, connection).ExecuteNonQuery();
                 break;
             }
-            catch (NpgsqlException e) when (e is not PostgresException && attempt < 30)
+            catch (NpgsqlException) when (attempt < 30)
             {
-                Thread.Sleep(1000); // PostgreSQL still starting
+                Thread.Sleep(1000); // PostgreSQL (or the database) not there yet
             }
 
         var address = IPAddress.TryParse(host, out var ip) ? ip : Dns.GetHostAddresses(host).First(a => a.AddressFamily == AddressFamily.InterNetwork);

@@ -22,22 +22,17 @@ sealed class Statement
 
 static class TSql
 {
-    // convert(varchar, date, style) -> to_char(date, format); convert(datetime, text, style) -> to_timestamp
-    static readonly Dictionary<string, string> DateStyles = new()
-    {
-        ["101"] = "MM/DD/YYYY", ["103"] = "DD/MM/YYYY", ["105"] = "DD-MM-YYYY", ["106"] = "DD Mon YYYY", ["108"] = "HH24:MI:SS",
-        ["112"] = "YYYYMMDD", ["113"] = "DD Mon YYYY HH24:MI:SS:MS", ["120"] = "YYYY-MM-DD HH24:MI:SS",
-    };
+    // convert(varchar, date, style) -> to_char(date, format)
+    static readonly Dictionary<string, string> DateStyles = new() { ["106"] = "DD Mon YYYY", ["113"] = "DD Mon YYYY HH24:MI:SS:MS" };
 
     // T-SQL type names in convert(type, ...) and cast(... as type)
     static readonly Dictionary<string, string> Types = new(StringComparer.OrdinalIgnoreCase)
     {
-        ["datetime"] = "timestamp", ["smalldatetime"] = "timestamp", ["datetime2"] = "timestamp", ["nvarchar"] = "varchar",
-        ["nchar"] = "char", ["ntext"] = "text", ["tinyint"] = "smallint", ["bit"] = "boolean", ["uniqueidentifier"] = "uuid",
+        ["datetime"] = "timestamp", ["smalldatetime"] = "timestamp", ["nvarchar"] = "varchar", ["nchar"] = "char", ["tinyint"] = "smallint",
     };
 
     // PostgreSQL's names for unnamed expressions and for functions the rewriting brings in: SQL Server leaves these unnamed
-    static readonly HashSet<string> Unnamed = ["?column?", "localtimestamp", "to_char", "to_timestamp", "coalesce", "length"];
+    static readonly HashSet<string> Unnamed = ["?column?", "localtimestamp", "to_char", "coalesce"];
 
     public static List<Tok> Lex(string s)
     {
@@ -173,25 +168,18 @@ static class TSql
             }
             else if (w == "convert" && call)
             {
-                // convert(type, x[, style]) -> cast(x as type), to_char(x, format) or to_timestamp(x, format)
+                // convert(type, x[, style]) -> cast(x as type), or to_char(x, format) for a style
                 int close = Close(t, n, to);
                 var args = new List<string>();
                 for (int a = n + 1, j = n + 1; j <= close; j++)
                     if (j == close || Is(t, j, to, ",")) { args.Add(j == a ? "" : Emit(t, a, j, st).Trim()); a = j + 1; }
                     else if (Is(t, j, to, "(")) j = Close(t, j, to);
-                string type = PgType(args[0]), expr = args.Count > 1 ? args[1] : "";
-                bool text = type.StartsWith("varchar", StringComparison.OrdinalIgnoreCase) || type.StartsWith("char", StringComparison.OrdinalIgnoreCase);
-                sb.Append(args.Count > 2 && DateStyles.TryGetValue(args[2], out var fmt)
-                    ? text ? $"to_char({expr},'{fmt}')" : $"to_timestamp({expr},'{fmt}')::{type}"
-                    : $"cast({expr} as {type})");
+                string expr = args.Count > 1 ? args[1] : "";
+                sb.Append(args.Count > 2 && DateStyles.TryGetValue(args[2], out var fmt) ? $"to_char({expr},'{fmt}')" : $"cast({expr} as {PgType(args[0])})");
                 i = close;
             }
             else if (w == "getdate" && call) { sb.Append("localtimestamp"); i = Close(t, n, to); }
             else if (w == "isnull" && call) sb.Append("coalesce");
-            else if (w == "len" && call) sb.Append("length");
-            else if (w == "dbo" && Is(t, n, to, ".")) i = n;
-            else if (w == "with" && call && Next(t, n, to) is int k && k < to && t[k].Text.Equals("nolock", StringComparison.OrdinalIgnoreCase))
-                i = Close(t, n, to);
             else if (tok.Kind == K.Str && prev == "as") // as 'alias' -> as "alias"
                 sb.Append('"').Append(Unquote(tok.Text).Replace("\"", "\"\"")).Append('"');
             else if (w != null && prev == "as" && (call || Is(t, n, to, ")")) && Types.TryGetValue(w, out var pg))
