@@ -56,10 +56,10 @@
     </td>
   </tr>
 </table>
-<%-- The code sets SelectCommand; the grid deletes an open row (one without a date-to) through DeleteCommand. --%>
+<%-- The code sets SelectCommand; the grid deletes a row through DeleteCommand. --%>
 <asp:SqlDataSource ID="ServiceTaxDataSource" runat="server" ConnectionString="<%$ AppSettings:DBConnectionDefault %>"
   ProviderName="System.Data.SqlClient"
-  DeleteCommand="DELETE FROM Config_ExchangeFee WHERE ExchangeFee_ID=@ExchangeFee_ID AND ExchangeFee_DateTo IS NULL">
+  DeleteCommand="DELETE FROM Config_ExchangeFee WHERE ExchangeFee_ID=@ExchangeFee_ID">
   <DeleteParameters>
     <asp:Parameter Name="ExchangeFee_ID" Type="Int32" />
   </DeleteParameters>

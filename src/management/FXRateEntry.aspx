@@ -49,36 +49,31 @@
         <table>
             <tr>
                 <td>Date Type</td>
-                <td>
-                    <dxe:ASPxComboBox ID="CmbDateType" runat="server" onchange="fnDateType(this.value)">
+                <td><dxe:ASPxComboBox ID="CmbDateType" runat="server" onchange="fnDateType(this.value)">
                         <Items>
                             <dxe:ListEditItem Text="Date" Value="0" />
                             <dxe:ListEditItem Text="Period" Value="1" />
                         </Items>
-                    </dxe:ASPxComboBox>
-                </td>
+                    </dxe:ASPxComboBox></td>
             </tr>
             <tr id="trEntryDate">
                 <td>Entry Date</td>
-                <td><dxe:ASPxDateEdit ID="dtentrydate" runat="server" EditFormat="Custom" EditFormatString="dd-MM-yyyy" /></td>
+                <td><dxe:ASPxDateEdit ID="dtentrydate" runat="server" EditFormatString="dd-MM-yyyy" /></td>
             </tr>
             <tr id="trPeriod" style="display: none">
-                <td>From / To</td>
-                <td>
-                    <dxe:ASPxDateEdit ID="PeriodDateFrom" runat="server" EditFormat="Custom" EditFormatString="dd-MM-yyyy" />
-                    <dxe:ASPxDateEdit ID="PeriodDateTo" runat="server" EditFormat="Custom" EditFormatString="dd-MM-yyyy" />
+                <td>From / To</td><td>
+                    <dxe:ASPxDateEdit ID="PeriodDateFrom" runat="server" EditFormatString="dd-MM-yyyy" />
+                    <dxe:ASPxDateEdit ID="PeriodDateTo" runat="server" EditFormatString="dd-MM-yyyy" />
                 </td>
             </tr>
             <tr>
-                <td>Currency</td>
-                <td>
+                <td>Currency</td><td>
                     <asp:RadioButton ID="rdbFxRateCurrencyAll" runat="server" GroupName="FxRateCurrency" Text="All" Checked="True" onclick="fndCurrencyType('All')" />
                     <asp:RadioButton ID="rdbFxRateCurrencySelected" runat="server" GroupName="FxRateCurrency" Text="Selected" onclick="fndCurrencyType('Selected')" />
                 </td>
             </tr>
             <tr id="trCurrency" style="display: none">
-                <td>From / To Currency</td>
-                <td>
+                <td>From / To Currency</td><td>
                     <asp:TextBox ID="txtFromCurrency" runat="server" autocomplete="off" />
                     <asp:TextBox ID="txtFromCurrency_hidden" runat="server" style="display: none" />
                     <asp:TextBox ID="txtToCurrency" runat="server" autocomplete="off" />
@@ -86,8 +81,7 @@
                 </td>
             </tr>
             <tr>
-                <td></td>
-                <td>
+                <td></td><td>
                     <asp:Button ID="btnShow" runat="server" Text="Show" OnClick="btnShow_Click" />
                     <asp:DropDownList ID="ddlExport" runat="server">
                         <asp:ListItem Text="Export to" Value="" />
@@ -112,7 +106,6 @@
                 <dxwgv:GridViewDataTextColumn FieldName="ToCurrencyID" Caption="To ID" VisibleIndex="8" />
                 <dxwgv:GridViewDataTextColumn Caption="Delete" VisibleIndex="9" />
             </Columns>
-            <Settings ShowFilterRow="False" />
         </dxwgv:ASPxGridView>
     </form>
 </body>

@@ -14,10 +14,8 @@
             else if (obj == '4') { result.style.display = 'none'; alert('Instructions Generated Successfully.'); }
         }
         function ChangeRowColor(rowId, count) {
-            for (var i = 0; i < count; i++) {
-                var row = document.getElementById('row' + i);
-                if (row) row.style.backgroundColor = row.id == rowId ? '#ffe1ac' : '';
-            }
+            for (var i = 0, row; (row = document.getElementById('row' + i)); i++)
+                row.style.backgroundColor = row.id == rowId ? '#ffe1ac' : '';
         }
     </script>
 </head>

@@ -22,7 +22,7 @@ public class IfsPoaTests
         Assert.Equal("", page.Fields["txtTrader"]);               // a new segment clears the trader
         page.Post(set: new() { ["txtTrader"] = "Tarun Trader [TRD001]", ["txtTrader_hidden"] = "TRD0000001", ["txtDateFrom"] = "03-02-2027" }, submit: "Button1");
         Assert.Equal("saved", Saved(page));
-        Assert.Equal("COR0000001|2|COR0000001|2|TRD0000001|2027-02-03|1900-01-01", Row("ifsentity_datefrom = '2027-02-03'"));
+        Assert.Equal("COR0000001|2|COR0000001|2|TRD0000001|2027-02-03|1900-01-01", Row("ifsentity_datefrom = '2027-02-03' order by ifsentity_id desc limit 1"));
     }
 
     [Fact]

@@ -36,8 +36,8 @@ public class ImportTests
     [Fact]
     public void CdslBrokenOrEmptyFileCanNotBeUpdated()
     {
-        Assert.Contains("File broken.csv Can not be Updated", Upload("cdslImpSattlement.aspx", "OFDSelectFile", "broken.csv", Broken).Html);
-        Assert.Contains("File empty.csv Can not be Updated", Upload("cdslImpSattlement.aspx", "OFDSelectFile", "empty.csv", Empty).Html);
+        Assert.Contains("File cdsl_broken.csv Can not be Updated", Upload("cdslImpSattlement.aspx", "OFDSelectFile", "cdsl_broken.csv", Broken).Html);
+        Assert.Contains("File cdsl_empty.csv Can not be Updated", Upload("cdslImpSattlement.aspx", "OFDSelectFile", "cdsl_empty.csv", Empty).Html);
     }
 
     [Fact]
@@ -52,8 +52,8 @@ public class ImportTests
     [Fact]
     public void NscclEmptyUploadIsRefusedAndBrokenFileImportsNothing()
     {
-        Assert.Contains("alert('Selected File Cannot Be Blank!')", Upload("frm_NSCCLMarginFO.aspx", "MarketStatsSelectFile", "empty.csv", Empty).Html);
-        Assert.DoesNotContain("Imported Successfully", Upload("frm_NSCCLMarginFO.aspx", "MarketStatsSelectFile", "broken.csv", Broken).Html);
+        Assert.Contains("alert('Selected File Cannot Be Blank!')", Upload("frm_NSCCLMarginFO.aspx", "MarketStatsSelectFile", "nsccl_empty.csv", Empty).Html);
+        Assert.DoesNotContain("Imported Successfully", Upload("frm_NSCCLMarginFO.aspx", "MarketStatsSelectFile", "nsccl_broken.csv", Broken).Html);
         Assert.Equal("0", WebForm.Sql("select count(*) from Trans_NSCCLMarginFO where NSCCLMarginFO_Date = '2026-12-18'"));
     }
 
@@ -91,9 +91,9 @@ public class ImportTests
     [Fact]
     public void NclPledgeRecoEmptyOrBrokenFileGivesTheMessage()
     {
-        Assert.Contains("No records found!!", Upload("Reco_NCLPledgeSec.aspx", "OFDSelectFile", "empty.csv", Empty).Html);
-        var page = Upload("Reco_NCLPledgeSec.aspx", "OFDSelectFile", "broken.csv", Broken);
-        Assert.Contains("Line 2 of /tmp/backoffice/import/broken.csv has 3 fields, 5 expected", page.Html);
+        Assert.Contains("No records found!!", Upload("Reco_NCLPledgeSec.aspx", "OFDSelectFile", "ncl_empty.csv", Empty).Html);
+        var page = Upload("Reco_NCLPledgeSec.aspx", "OFDSelectFile", "ncl_broken.csv", Broken);
+        Assert.Contains("Line 2 of /tmp/backoffice/import/ncl_broken.csv has 3 fields, 5 expected", page.Html);
         Assert.Contains("Error Generating. Please try again", page.Html);
     }
 }
