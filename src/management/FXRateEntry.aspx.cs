@@ -387,6 +387,7 @@ public partial class management_FXRateEntry : System.Web.UI.Page, System.Web.Ses
     {
         if (Dt != null && Dt.Rows.Count > 0)
         {
+            Dt = Dt.Copy();
             if (Dt.Columns.Contains("FromCurrencyID"))
                 Dt.Columns.Remove("FromCurrencyID");
             if (Dt.Columns.Contains("ToCurrencyID"))
