@@ -26,7 +26,7 @@ stop() {
 }
 
 start() {
-  mkdir -p "$RUN/import" "$RUN/nginx" "$ROOT/src/Upload" "$ROOT/src/Documents/NSDLOfflineClientXML" "$ROOT/src/ExportFiles"
+  mkdir -p "$RUN/import" "$RUN/nginx" "$ROOT/src/Upload" "$ROOT/src/management/Documents/NSDLOfflineClientXML" "$ROOT/src/ExportFiles"
   chmod 777 "$RUN" "$RUN/import"
   if [ ! -d "$RUN/pg" ]; then
     install -d -o postgres "$RUN/pg"

@@ -100,6 +100,6 @@ begin
     end loop;
 end $$;
 
-insert into master_nsdlstaticdatacode values (31, 'Beneficiary Type / Sub type', 6, 1, 'Body Corporate'),
-    (32, 'Beneficiary Type / Sub type', 6, 2, 'Body Corporate - Bank'), (33, 'Occupation', null, null, 'Professional'),
+insert into master_nsdlstaticdatacode values (31, 'Beneficiary Type / Sub type', 4, 1, 'NRI Repatriable'),
+    (32, 'Beneficiary Type / Sub type', 4, 2, 'NRI Non-Repatriable'), (33, 'Occupation', null, null, 'Professional'),
     (34, 'Occupation', null, null, 'Retired');
