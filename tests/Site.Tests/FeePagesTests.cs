@@ -12,13 +12,6 @@ public class FeePagesTests
     const string Arb = "management/ArbitrageRatesMaster_Int.aspx", Exch = "management/ExchangeFee.aspx",
         Trd = "management/TradingFee.aspx", Dgcx = "management/TradingFee_DGCX.aspx";
 
-    static WebForm Open(string page)
-    {
-        var browser = WebForm.SignIn(returnPath: page);
-        Assert.EndsWith("/" + page, browser.Url.AbsolutePath);
-        return browser;
-    }
-
     /// <summary>The grid's data row that shows this text, on one line ("" when none does).</summary>
     static string Row(string html, string text) => Regex.Replace(Regex.Match(html,
         @"<tr[^>]*dxgvDataRow[^>]*>(?:(?!</tr>).)*?" + Regex.Escape(text) + @"(?:(?!</tr>).)*</tr>", RegexOptions.Singleline).Value, @"\s+", " ");
@@ -26,7 +19,7 @@ public class FeePagesTests
     [Fact]
     public void ArbitrageRatesListNewestFirstWithNamesAndDeleteOne()
     {
-        var page = Open(Arb);
+        var page = WebForm.Open(Arb);
         int first = page.Html.IndexOf("12.3456"), second = page.Html.IndexOf("8.7654"), last = page.Html.IndexOf("5.4321");
         Assert.True(first > 0 && first < second && second < last, "newest first");
         string row = Row(page.Html, "12.3456");
@@ -44,7 +37,7 @@ public class FeePagesTests
     [Fact]
     public void ArbitrageCallbackShowsTheFilterRowAndAllClearsTheFilter()
     {
-        var page = Open(Arb);
+        var page = WebForm.Open(Arb);
         Assert.DoesNotContain("dxgvFilterRow", page.Html);
         page.Post("grid", "s");
         Assert.Contains("dxgvFilterRow", page.Html);
@@ -58,7 +51,7 @@ public class FeePagesTests
     [Fact]
     public void ExchangeFeesListWithTheirNamesAndAnOpenOneIsDeleted()
     {
-        var page = Open(Exch);
+        var page = WebForm.Open(Exch);
         Assert.Matches(@"Demo Broking Ltd<.*>NSE_FO<.*>All<.*>National Stock Exchange<.*>Indian Rupee<.*>Standard Group<.*>0\.00003251<.*>01 Apr 2026<.*>Yes<",
             Row(page.Html, "0.00003251"));
         Assert.Matches(@">Gold<.*>Premium Group<.*>0\.00002113<.*>01 Apr 2025<.*>31 Mar 2026<.*>No<", Row(page.Html, "0.00002113"));
@@ -74,7 +67,7 @@ public class FeePagesTests
     [Fact]
     public void TradingFeesListWithTheirNamesAndAnOpenOneIsDeleted()
     {
-        var page = Open(Trd);
+        var page = WebForm.Open(Trd);
         Assert.Matches(@">All<.*>National Stock Exchange<.*>Indian Rupee<.*>Standard Group<.*>0\.0325<.*>01 Apr 2026<.*>Yes<", Row(page.Html, "0.0325"));
         Assert.Matches(@">Gold<.*>Dubai Gold and Commodities Exchange<.*>US Dollar<.*>Premium Group<.*>31 Mar 2026<", Row(page.Html, "0.0211"));
 
@@ -87,7 +80,7 @@ public class FeePagesTests
     [Fact]
     public void DgcxTradingFeesShowAssetAndInstrumentTypeAndAnOpenOneIsDeleted()
     {
-        var page = Open(Dgcx);
+        var page = WebForm.Open(Dgcx);
         Assert.Matches(@">All<.*>Equity<.*>Any<.*>NSE<.*>INR<.*>0\.0325<", Row(page.Html, "0.0325"));
         Assert.Matches(@">Gold<.*>Metals<.*>Options<.*>DGCX<.*>USD<.*>Premium Group<", Row(page.Html, "0.0211"));
         Assert.Matches(@">Crude Oil<.*>Energy<.*>Futures<", Row(page.Html, "0.0583"));
@@ -104,7 +97,7 @@ public class FeePagesTests
     [InlineData(Dgcx, "0.0325", "0.0999", "0.0988")]
     public void OnlyTheUsersSegmentIsListed(string path, string own, string other1, string other2)
     {
-        var page = Open(path);
+        var page = WebForm.Open(path);
         Assert.Contains(own, page.Html);
         Assert.DoesNotContain(other1, page.Html);
         Assert.DoesNotContain(other2, page.Html);
@@ -116,7 +109,7 @@ public class FeePagesTests
     [InlineData(Dgcx, "0.0211", "0.0325")]
     public void ClosedRowsHaveDisabledButtons(string path, string closed, string open)
     {
-        var page = Open(path);
+        var page = WebForm.Open(path);
         Assert.Contains("dxgvCommandDisabled", Row(page.Html, closed));
         Assert.DoesNotContain("DELETEROW", Row(page.Html, closed));
         Assert.Contains("DELETEROW|", Row(page.Html, open));
@@ -131,7 +124,7 @@ public class FeePagesTests
         // Dates are text in every format (numbers are numeric cells in XLS): one of the segment's rows, one of the other's.
         var (own, other) = path == Arb ? ("15 Dec 2026", "16 Dec 2026") : ("31 Mar 2026", "30 Apr 2026");
         string extension = new[] { "pdf", "xls", "rtf", "csv" }[int.Parse(format) - 1];
-        var file = Open(path).Post("cmbExport", set: new() { ["cmbExport"] = format });
+        var file = WebForm.Open(path).Post("cmbExport", set: new() { ["cmbExport"] = format });
         Assert.EndsWith("." + extension, file.Response.Content.Headers.ContentDisposition?.FileName ?? "");
         string text = Encoding.Latin1.GetString(file.Body);
         Assert.StartsWith(extension switch { "pdf" => "%PDF", "xls" => "\u00d0\u00cf\u0011\u00e0", "rtf" => "{\\rtf", _ => path == Arb ? "ID," : "Company," }, text);

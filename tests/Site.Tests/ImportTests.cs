@@ -1,4 +1,3 @@
-using System.IO.Compression;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -7,8 +6,7 @@ namespace Site.Tests;
 /// <summary>The four imports (issue 14): each takes a sample file of tests/data/ through its page.</summary>
 public class ImportTests
 {
-    static string Root([System.Runtime.CompilerServices.CallerFilePath] string here = "") => Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", ".."));
-    static byte[] Data(string name) => File.ReadAllBytes(Path.Combine(Root(), "tests", "data", name));
+    static byte[] Data(string name) => File.ReadAllBytes(Path.Combine(WebForm.Root(), "tests", "data", name));
     static readonly byte[] Broken = Data("broken.csv"), Empty = [];
 
     static WebForm Upload(string page, string field, string name, byte[] file, string submit = "BtnSave") =>
@@ -71,7 +69,7 @@ public class ImportTests
         Assert.Equal("GOLD 2345.6700|SILVER 29.1234", WebForm.Sql("select string_agg(Products_ShortName || ' ' || INAXClosingRates_Rate, '|' order by Products_ID) " +
             "from Trans_INAXClosingRates join Master_Products on Products_ID = INAXClosingRates_ProductID where INAXClosingRates_Date = '2026-12-17'"));
         // With GS_DEBUGSTATE at 1 the exec text goes to the debug folder.
-        var debug = new DirectoryInfo(Path.Combine(Root(), "src", "ExportFiles", "ServerDebugging"));
+        var debug = new DirectoryInfo(Path.Combine(WebForm.Root(), "src", "ExportFiles", "ServerDebugging"));
         Assert.Contains(debug.GetFiles("Import_EDF_Trades*.txt").Where(f => f.LastWriteTime >= start).Select(f => File.ReadAllText(f.FullName)),
             text => text.StartsWith("exec Import_EDF_Trades @Module='INAXClosingRates', @FilePath='/tmp/backoffice/import/inax_closing_rates.csv'"));
     }
@@ -80,9 +78,7 @@ public class ImportTests
     public void NclPledgeRecoDownloadsTheComparisonAsAWorkbook()
     {
         var page = Upload("Reco_NCLPledgeSec.aspx", "OFDSelectFile", "ncl_pledge.csv", Data("ncl_pledge.csv"));
-        Assert.Equal("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", page.Response.Content.Headers.ContentType?.MediaType);
-        using var zip = new ZipArchive(new MemoryStream(page.Body));
-        string strings = new StreamReader(zip.GetEntry("xl/sharedStrings.xml").Open()).ReadToEnd();
+        string strings = page.WorkbookStrings();
         foreach (var text in new[] { "File Selected : ncl_pledge.csv", "Download By: Demo User", "Demo Broking Ltd", "DiffQty", "Amit Shah", "HDFC Bank Ltd",
             "INE040A01034", "Matched", "Quantity mismatch", "Not in NCL file", "Not in pledges held", "Chandan K Das" })
             Assert.Contains(text, strings);

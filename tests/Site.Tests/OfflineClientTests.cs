@@ -8,9 +8,8 @@ public class OfflineClientTests
 {
     const string Page = "management/OfflineClient/General.aspx";
 
-    static string Root([System.Runtime.CompilerServices.CallerFilePath] string here = "") => Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", ".."));
     // The page's "../Documents/" is src/management/Documents/; the demo user (userid 1) has one file per account.
-    static string Documents => Path.Combine(Root(), "src", "management", "Documents");
+    static string Documents => Path.Combine(WebForm.Root(), "src", "management", "Documents");
     static string XmlFile(string id) => Path.Combine(Documents, "NSDLOfflineClientXML", "1offlineClientID" + id + ".xml");
     static string Column(string id, string field) => WebForm.Sql($"select NsdlOfflineAccount_{field} from Trans_NSDLOfflineAccount where NsdlOfflineAccount_ID = {id}");
     static string Value(WebForm b, string name) => b.Fields.TryGetValue(name, out var v) ? v : null;

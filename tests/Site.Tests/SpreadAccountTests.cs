@@ -8,7 +8,6 @@ public class SpreadAccountTests
 {
     const string Page = "management/SpreadAccountMapping.aspx", Panel = "CbpAddSpreadAccounts", Grid = "gridSpreadAccounts";
 
-    static WebForm Open() { var b = WebForm.SignIn(returnPath: Page); Assert.EndsWith(Page, b.Url.AbsolutePath); return b; }
 
     /// <summary>A callback of the popup's panel, with the hidden IDs that the type-ahead (or SetClientsEdit) filled.</summary>
     static string Callback(WebForm b, string argument, string customer = "", string linked = "", string status = "A")
@@ -21,24 +20,21 @@ public class SpreadAccountTests
     static string Mapping(string customer) => WebForm.Sql("select SpreadAccount_LinkedAccount || '|' || SpreadAccount_Status || '|' || SpreadAccount_SegmentID " +
         $"from Master_SpreadAccounts where SpreadAccount_CustomerID = '{customer}' order by SpreadAccount_ID");
 
-    static void AssertHas(string html, params string[] texts) { foreach (var t in texts) Assert.Contains(t, html); }
-    static void AssertHasNot(string html, params string[] texts) { foreach (var t in texts) Assert.DoesNotContain(t, html); }
-
     [Fact]
     public void ListShowsTheSegmentsMappingsFiltersAndExports()
     {
-        var b = Open();
-        AssertHas(b.Html, "<td>Deepa Iyer [SPR101]</td><td>Esha Nair [SPR102]</td><td>Active</td>",
+        var b = WebForm.Open(Page);
+        WebForm.AssertHas(b.Html, "<td>Deepa Iyer [SPR101]</td><td>Esha Nair [SPR102]</td><td>Active</td>",
             "<td>Farhan Ali [SPR103]</td><td>Gopal Menon [SPR104]</td><td>Inactive</td>", "SetValueforclient('NSE - FO','COR0000001')");
-        AssertHasNot(b.Html, "Jaya Pillai", "gridSpreadAccounts$FR0");     // segment 1; no filter row yet
+        WebForm.AssertHasNot(b.Html, "Jaya Pillai", "gridSpreadAccounts$FR0");     // segment 1; no filter row yet
 
         b.Post(Grid, "s");
-        AssertHas(b.Html, "name=\"gridSpreadAccounts$FR0\"");
+        WebForm.AssertHas(b.Html, "name=\"gridSpreadAccounts$FR0\"");
         b.Post(Grid, "APPLYFILTER", new() { ["gridSpreadAccounts$FR0"] = "Farhan" });
-        AssertHas(b.Html, "Farhan Ali [SPR103]");
-        AssertHasNot(b.Html, "Deepa Iyer");
+        WebForm.AssertHas(b.Html, "Farhan Ali [SPR103]");
+        WebForm.AssertHasNot(b.Html, "Deepa Iyer");
         b.Post(Grid, "All");
-        AssertHas(b.Html, "Farhan Ali [SPR103]", "Deepa Iyer [SPR101]");
+        WebForm.AssertHas(b.Html, "Farhan Ali [SPR103]", "Deepa Iyer [SPR101]");
 
         foreach (var (value, type, start) in new[] { ("1", "application/pdf", "%PDF"), ("2", "application/vnd.ms-excel", "\xD0\xCF"),
                      ("3", "application/rtf", "{\\rtf"), ("4", "text/csv", "") })
@@ -47,27 +43,27 @@ public class SpreadAccountTests
             Assert.Equal(type, b.Response.Content.Headers.ContentType?.MediaType);
             Assert.StartsWith(start, System.Text.Encoding.Latin1.GetString(b.Body));
         }
-        AssertHas(b.Html, "Deepa Iyer [SPR101]", "Esha Nair [SPR102]");
-        AssertHasNot(b.Html, "Jaya Pillai");
+        WebForm.AssertHas(b.Html, "Deepa Iyer [SPR101]", "Esha Nair [SPR102]");
+        WebForm.AssertHasNot(b.Html, "Jaya Pillai");
     }
 
     [Fact]
     public void AddSavesAMappingOfTwoChosenAccounts()
     {
         WebForm.Sql("delete from Master_SpreadAccounts where SpreadAccount_CustomerID = 'CLS0000111'");
-        AssertHas(WebForm.SignIn().Get("AjaxList.ashx?list=SearchCustomer&q=nisha").Html, "{\"id\":\"CLS0000111\",\"text\":\"Nisha Gupta [SPR111]\"}");
-        var b = Open();
-        AssertHas(b.Html, "id=\"PopUpAddSpreadAccount\" style=\"display:none;\"");
+        WebForm.AssertHas(WebForm.SignIn().Get("AjaxList.ashx?list=SearchCustomer&q=nisha").Html, "{\"id\":\"CLS0000111\",\"text\":\"Nisha Gupta [SPR111]\"}");
+        var b = WebForm.Open(Page);
+        WebForm.AssertHas(b.Html, "id=\"PopUpAddSpreadAccount\" style=\"display:none;\"");
 
         Assert.Equal("", Callback(b, "Add"));
-        AssertHasNot(b.Html, "id=\"PopUpAddSpreadAccount\" style=\"display:none;\"");
+        WebForm.AssertHasNot(b.Html, "id=\"PopUpAddSpreadAccount\" style=\"display:none;\"");
         Assert.Equal("Please Choose Product Properly", Callback(b, "Save", "CLS0000111", ""));
         Assert.Equal("Please Choose Product Properly", Callback(b, "Save", "", "CLS0000112"));
         Assert.Equal("", Mapping("CLS0000111"));
 
         Assert.Equal("Successfully Saved", Callback(b, "Save", "CLS0000111", "CLS0000112", "I"));
         Assert.Equal("CLS0000112|I|2", Mapping("CLS0000111"));
-        AssertHas(b.Html, "<td>Nisha Gupta [SPR111]</td><td>Omkar Patil [SPR112]</td><td>Inactive</td>");
+        WebForm.AssertHas(b.Html, "<td>Nisha Gupta [SPR111]</td><td>Omkar Patil [SPR112]</td><td>Inactive</td>");
     }
 
     [Fact]
@@ -75,25 +71,25 @@ public class SpreadAccountTests
     {
         WebForm.Sql("update Master_SpreadAccounts set SpreadAccount_LinkedAccount = 'CLS0000106', SpreadAccount_Status = 'A' where SpreadAccount_CustomerID = 'CLS0000105'");
         string id = WebForm.Sql("select SpreadAccount_ID from Master_SpreadAccounts where SpreadAccount_CustomerID = 'CLS0000105'");
-        var b = Open();
-        AssertHas(b.Html, "EditRow('" + id + "')");
+        var b = WebForm.Open(Page);
+        WebForm.AssertHas(b.Html, "EditRow('" + id + "')");
 
         Assert.Equal("", Callback(b, "Edit~" + id));
         Assert.Equal("HemaJoshi [SPR105] [ Head Office ]", b.Fields["txtCustomer"]);
         Assert.Equal("IrfanKhan [SPR106] [ Kolkata Branch ]", b.Fields["txtLinkedAccount"]);
         Assert.Equal("A", b.Fields["drpStatus"]);
-        AssertHas(b.Html, "SetClientsEdit('CLS0000105','CLS0000106')", "SaveOptions('update')");
+        WebForm.AssertHas(b.Html, "SetClientsEdit('CLS0000105','CLS0000106')", "SaveOptions('update')");
 
         Assert.Equal("Successfully Updated", Callback(b, "SaveUpdate~" + id, "CLS0000105", "CLS0000106", "I"));
         Assert.Equal("CLS0000106|I|2", Mapping("CLS0000105"));
-        AssertHas(b.Html, "<td>Hema Joshi [SPR105]</td><td>Irfan Khan [SPR106]</td><td>Inactive</td>");
+        WebForm.AssertHas(b.Html, "<td>Hema Joshi [SPR105]</td><td>Irfan Khan [SPR106]</td><td>Inactive</td>");
     }
 
     [Fact]
     public void SaveAndUpdateTellWhetherThePairExistsOrAnAccountIsAlreadyMapped()
     {
         WebForm.Sql("delete from Master_SpreadAccounts where SpreadAccount_CustomerID = 'CLS0000109'");
-        var b = Open();
+        var b = WebForm.Open(Page);
         Assert.Equal("Successfully Saved", Callback(b, "Save", "CLS0000109", "CLS0000110"));
         Assert.Equal("Already Exists", Callback(b, "Save", "CLS0000109", "CLS0000110"));
         Assert.Equal("Account Is Already Mapped", Callback(b, "Save", "CLS0000107", "CLS0000110"));    // linked account taken

@@ -85,6 +85,29 @@ public class WebForm
         return m.Success ? (m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Value) : null;
     }
 
+    /// <summary>A browser signed in as the demo user, on that page.</summary>
+    public static WebForm Open(string page)
+    {
+        var browser = SignIn(returnPath: page);
+        Assert.EndsWith("/" + page, browser.Url.AbsolutePath);
+        return browser;
+    }
+
+    /// <summary>The text of the .xlsx workbook this response downloaded (its shared strings).</summary>
+    public string WorkbookStrings()
+    {
+        Assert.Equal("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", Response.Content.Headers.ContentType?.MediaType);
+        using var zip = new System.IO.Compression.ZipArchive(new MemoryStream(Body));
+        using var reader = new StreamReader(zip.GetEntry("xl/sharedStrings.xml").Open());
+        return reader.ReadToEnd();
+    }
+
+    /// <summary>The checkout's root folder (the site is served from its src/).</summary>
+    public static string Root([System.Runtime.CompilerServices.CallerFilePath] string here = "") => Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", ".."));
+
+    public static void AssertHas(string text, params string[] parts) { foreach (var p in parts) Assert.Contains(p, text); }
+    public static void AssertHasNot(string text, params string[] parts) { foreach (var p in parts) Assert.DoesNotContain(p, text); }
+
     /// <summary>The value of a query against the test database (psql).</summary>
     public static string Sql(string query)
     {
