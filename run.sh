@@ -82,7 +82,7 @@ case "${1:-}" in
     DB=backoffice_test; export PG_CONNECTION="Host=127.0.0.1;Port=$PGPORT;Username=postgres;Database=$DB"
     FRESH=1 start
     trap stop EXIT
-    SITE_URL=$SITE_URL IMPORT_DIR=$RUN/import PG_PORT=$PGPORT PG_DB=$DB dotnet test "$ROOT/tests/Site.Tests" -nologo
+    SITE_URL=$SITE_URL PG_PORT=$PGPORT PG_DB=$DB dotnet test "$ROOT/tests/Site.Tests" -nologo
     ;;
   *) echo "usage: $0 start|test|stop"; exit 2 ;;
 esac

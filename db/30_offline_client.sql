@@ -38,16 +38,15 @@ create table Trans_NSDLOfflineAccount (
 -- Sets the columns of account id from the child elements of one XML row (element name = column
 -- name; elements naming no column, and the ID, are left out).
 create function NSDLOfflineAccount_SetFields(id int, node xml) returns void language plpgsql as $$
-declare sets text;
+declare f record;
 begin
-    select string_agg(format('%I = %L', c.column_name, x.v), ', ') into sets
+    for f in select c.column_name, x.v
     from xmltable('/*/*' passing node columns n text path 'local-name()', v text path '.') x
     join information_schema.columns c on c.table_schema = current_schema() and c.table_name = 'trans_nsdlofflineaccount'
         and c.column_name = lower(x.n)
-    where c.column_name <> 'nsdlofflineaccount_id';
-    if sets is not null then
-        execute format('update Trans_NSDLOfflineAccount set %s where NsdlOfflineAccount_ID = %s', sets, id);
-    end if;
+    where c.column_name <> 'nsdlofflineaccount_id' loop
+        execute format('update Trans_NSDLOfflineAccount set %I = $1 where NsdlOfflineAccount_ID = $2', f.column_name) using f.v, id;
+    end loop;
 end $$;
 
 -- Inserts one account per row found at the XPath DataTableName of doc. Result sets: the new

@@ -35,11 +35,11 @@ public class GenericExcelExport
             ICell cell = headerRow.CreateCell(c);
             cell.SetCellValue(table.Columns[c].ColumnName);
             cell.CellStyle = header;
-            if (c < columnWidths.Length) sheet.SetColumnWidth(c, Math.Min(255, int.Parse(columnWidths[c])) * 256);
-            string type = c < columnTypes.Length ? columnTypes[c] : "V";
+            sheet.SetColumnWidth(c, int.Parse(columnWidths[c]) * 256);
+            string type = columnTypes[c];
             if (type == "D" || type == "I")
             {
-                string[] size = c < columnSizes.Length ? columnSizes[c].Split(',') : new string[0];
+                string[] size = columnSizes[c].Split(',');
                 int scale = type == "D" && size.Length > 1 ? int.Parse(size[1]) : 0;
                 styles[c] = book.CreateCellStyle();
                 styles[c].DataFormat = book.CreateDataFormat().GetFormat(scale > 0 ? "0." + new string('0', scale) : "0");

@@ -6,8 +6,8 @@ using System.Globalization;
 
 /// <summary>
 /// Stored-procedure calls from parallel arrays of parameter names, type codes and values. The
-/// arrays are read up to their first unused (null) name. Type codes: V varchar, NV nvarchar,
-/// C char, I int, BI bigint, D datetime, DE decimal, F float, B bit.
+/// arrays are read up to their first unused (null) name. Type codes: V varchar, I int, D datetime,
+/// DE decimal.
 /// </summary>
 public static class SQLProcedures
 {
@@ -56,14 +56,9 @@ public static class SQLProcedures
     {
         switch (code)
         {
-            case "NV": return SqlDbType.NVarChar;
-            case "C": return SqlDbType.Char;
             case "I": return SqlDbType.Int;
-            case "BI": return SqlDbType.BigInt;
             case "D": return SqlDbType.DateTime;
             case "DE": return SqlDbType.Decimal;
-            case "F": return SqlDbType.Float;
-            case "B": return SqlDbType.Bit;
             default: return SqlDbType.VarChar;
         }
     }
@@ -73,12 +68,9 @@ public static class SQLProcedures
         if (value == null) return DBNull.Value;
         switch (code)
         {
-            case "I":
-            case "BI": return value.Trim() == "" ? (object)DBNull.Value : long.Parse(value);
+            case "I": return value.Trim() == "" ? (object)DBNull.Value : long.Parse(value);
             case "D": return value.Trim() == "" ? (object)DBNull.Value : DateTime.Parse(value);
-            case "DE":
-            case "F": return decimal.Parse(value, CultureInfo.InvariantCulture);
-            case "B": return value == "1" || value.ToLower() == "true";
+            case "DE": return decimal.Parse(value, CultureInfo.InvariantCulture);
             default: return value;
         }
     }

@@ -1,5 +1,5 @@
-// Client functions shared by the pages: signing off, and the type-ahead lists that fill the
-// hidden ID fields (AjaxList.ashx).
+// Client functions shared by the pages: signing off, sizing the frame that holds a page, and the
+// type-ahead lists that fill the hidden ID fields (AjaxList.ashx).
 var siteRoot = (function () {
     var s = document.getElementsByTagName('script');
     return s[s.length - 1].src.replace(/js\/common\.js.*$/, '');
@@ -9,10 +9,19 @@ function SignOff() {
     window.location.href = siteRoot + 'Login.aspx?ReturnUrl=' + encodeURIComponent(location.pathname + location.search);
 }
 
+// The pages sit in a frame of the larger program: fit that frame to the page. Opened on its own, nothing.
+function height() {
+    if (window.frameElement) window.frameElement.style.height = document.body.scrollHeight + 'px';
+}
+
 // Shows the entries of the list that match the letters typed in box; picking one puts its
-// name in the box and its ID in the hidden field.
+// name in the box and its ID in the hidden field. Keys that leave the text as it was (Tab, arrows)
+// keep the ID; an answer for a text no longer in the box is dropped.
 function showAjaxList(box, list, hiddenId) {
     var hidden = document.getElementById(hiddenId);
+    var text = box.value;
+    if (text == (box.lastText != null ? box.lastText : box.defaultValue)) return;
+    box.lastText = text;
     var menu = document.getElementById(box.id + '_list');
     if (!menu) {
         menu = document.createElement('div');
@@ -22,8 +31,9 @@ function showAjaxList(box, list, hiddenId) {
     }
     if (hidden) hidden.value = '';
     var xhr = new XMLHttpRequest();
-    xhr.open('GET', siteRoot + 'AjaxList.ashx?list=' + list + '&q=' + encodeURIComponent(box.value));
+    xhr.open('GET', siteRoot + 'AjaxList.ashx?list=' + list + '&q=' + encodeURIComponent(text));
     xhr.onload = function () {
+        if (box.value != text) return;
         menu.innerHTML = '';
         if (xhr.status != 200) return;
         JSON.parse(xhr.responseText).forEach(function (entry) {
@@ -31,7 +41,7 @@ function showAjaxList(box, list, hiddenId) {
             item.textContent = entry.text;
             item.style.cursor = 'pointer';
             item.onclick = function () {
-                box.value = entry.text;
+                box.value = box.lastText = entry.text;
                 if (hidden) hidden.value = entry.id;
                 menu.innerHTML = '';
             };

@@ -107,6 +107,7 @@
   </dxpc:PopupControlContentControl>
 </dxpc:ASPxPopupControl>
 <script type="text/javascript">
+  byId('lblSegment').textContent = byId('hiddenSegmentName').value;
   SaveOptions(sessionStorage.getItem('spreadSaveMode') || 'add');
   AfterCallback();
 </script>

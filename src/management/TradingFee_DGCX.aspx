@@ -5,7 +5,6 @@
   <title>Trading Fees (DGCX)</title>
   <script type="text/javascript" src="../js/common.js"></script>
   <script type="text/javascript">
-    function ShowFilter() { grid.PerformCallback('s'); }
     function ShowAll() { grid.PerformCallback('All'); }
   </script>
 </head>
@@ -15,7 +14,7 @@
   <tr><td><h3>Trading Fees (DGCX)</h3></td></tr>
   <tr>
     <td>
-      <a href="javascript:ShowFilter();">Show Filter</a> | <a href="javascript:ShowAll();">All Records</a>
+      <a href="javascript:ShowAll();">All Records</a>
       &nbsp;
       <dxe:ASPxComboBox ID="cmbExport" runat="server" AutoPostBack="True" OnSelectedIndexChanged="cmbExport_SelectedIndexChanged">
         <Items>

@@ -27,6 +27,7 @@
                     <td>
                         <asp:FileUpload ID="OFDSelectFile" runat="server" />
                         <asp:CustomValidator ID="CustomValidator1" runat="server" ClientValidationFunction="ValidateFile"
+                            ControlToValidate="OFDSelectFile" ValidateEmptyText="true"
                             ErrorMessage="Select a file to import." Display="Dynamic" ForeColor="Red" />
                     </td>
                 </tr>

@@ -12,6 +12,8 @@
             }
             return true;
         }
+        // The trader's ID box is filled by the type-ahead list and never shown.
+        function PageLoad() { document.getElementById('txtTrader_hidden').style.display = 'none'; }
         function OnCloseButtonClick() {
             if (window.parent && window.parent != window && window.parent.popup) window.parent.popup.Hide();
         }
@@ -33,7 +35,7 @@
             <tr>
                 <td>Trader :</td>
                 <td><asp:TextBox ID="txtTrader" runat="server" Width="250px" autocomplete="off" />
-                    <asp:TextBox ID="txtTrader_hidden" runat="server" style="display:none" /></td>
+                    <asp:TextBox ID="txtTrader_hidden" runat="server" /></td>
             </tr>
             <tr>
                 <td>Date From :</td>

@@ -4,6 +4,10 @@
 <head runat="server">
     <title>CDSL POA Details</title>
     <script type="text/javascript" src="../js/common.js"></script>
+    <script type="text/javascript">
+        // Called at every load; the list is complete from the server, so there is no client step.
+        function PageLoad() { }
+    </script>
 </head>
 <body>
     <form id="form1" runat="server">

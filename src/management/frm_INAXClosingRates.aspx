@@ -7,6 +7,8 @@
     <script type="text/javascript">
         // '1' shows the grid of the products that the import did not know; anything else hides it.
         function HideShowGrid(show) { document.getElementById('divMissing').style.display = show == '1' ? '' : 'none'; }
+        // At start the grid is hidden; an import that finds unknown products shows it.
+        function PageLoad() { HideShowGrid('0'); }
     </script>
 </head>
 <body>
@@ -24,7 +26,7 @@
                 </tr>
             </table>
         </asp:Panel>
-        <div id="divMissing" style="display: none">
+        <div id="divMissing">
             <h4>Products not found</h4>
             <dxwgv:ASPxGridView ID="GvMissingProducts" runat="server" ClientInstanceName="GvMissingProducts">
                 <Columns>

@@ -4,9 +4,7 @@
 // __doPostBack('<UniqueID>', '<argument>'), raising the same server events.
 // This file: the callback event arguments and the base of every control (client object, helpers).
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Data;
 using System.Globalization;
 using System.Text;
@@ -28,14 +26,9 @@ public delegate void CallbackEventHandlerBase(object sender, CallbackEventArgsBa
 public abstract class ASPxWebControl : WebControl
 {
     const string Helper =
-        "var dxStub={o:function(n,id,uid,p){var o={},e=function(){return document.getElementById(id)};for(var k in p)o[k]=p[k];" +
-        "o.name=n;o.GetMainElement=e;o.PerformCallback=function(a){__doPostBack(uid,a==null?'':String(a))};" +
-        "o.Refresh=function(){__doPostBack(uid,'REFRESH')};" +
-        "o.GetValue=function(){var x=e();return 'value' in x?(x.value===''?null:x.value):x.textContent};" +
-        "o.SetValue=function(v){var x=e();v=v==null?'':v;if('value' in x)x.value=v;else x.textContent=v};" +
-        "o.GetText=function(){var x=e();return x.tagName=='SELECT'?(x.selectedIndex<0?'':x.options[x.selectedIndex].text):'value' in x?x.value:x.textContent};" +
-        "o.SetText=function(t){var x=e(),i;if(x.tagName=='SELECT'){for(i=0;i<x.options.length;i++)if(x.options[i].text==t)x.selectedIndex=i}else if('value' in x)x.value=t;else x.textContent=t};" +
-        "o.SetEnabled=function(b){e().disabled=!b};o.Show=function(){e().style.display=''};o.Hide=function(){e().style.display='none'};" +
+        "var dxStub={o:function(n,id,uid,p){var o={};for(var k in p)o[k]=p[k];" +
+        "o.PerformCallback=function(a){__doPostBack(uid,a==null?'':String(a))};" +
+        "o.Hide=function(){document.getElementById(id).style.display='none'};" +
         "window[n]=o}};";
 
     Dictionary<string, object> jsProperties;
@@ -87,7 +80,7 @@ public abstract class ASPxWebControl : WebControl
 
     internal string PostBackScript(string argument) => "__doPostBack(" + Js(UniqueID) + "," + Js(argument) + ")";
 
-    /// <summary>DataTable, DataView, DataSet (its first table) or any IEnumerable (one column per property) as a table.</summary>
+    /// <summary>DataTable, DataView or DataSet (its first table) as a table.</summary>
     internal static DataTable ToTable(object data)
     {
         switch (data)
@@ -96,22 +89,6 @@ public abstract class ASPxWebControl : WebControl
             case DataTable t: return t;
             case DataView v: return v.ToTable();
             case DataSet s: return s.Tables.Count > 0 ? s.Tables[0] : new DataTable();
-            case IEnumerable list:
-                var table = new DataTable();
-                PropertyDescriptorCollection props = null;
-                foreach (object item in list)
-                {
-                    if (props == null)
-                    {
-                        props = TypeDescriptor.GetProperties(item);
-                        foreach (PropertyDescriptor p in props)
-                            table.Columns.Add(p.Name, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType);
-                    }
-                    var row = table.NewRow();
-                    foreach (PropertyDescriptor p in props) row[p.Name] = p.GetValue(item) ?? DBNull.Value;
-                    table.Rows.Add(row);
-                }
-                return table;
             default: throw new ArgumentException("Unsupported data source: " + data.GetType());
         }
     }

@@ -22,20 +22,19 @@ namespace DevExpress.Web.ASPxCallbackPanel
 
 namespace DevExpress.Web.ASPxPopupControl
 {
-    /// <summary>A div, hidden unless ShowOnPageLoad or the current postback came from a control inside it.</summary>
+    /// <summary>A div, hidden unless the current postback came from a control inside it.</summary>
     [ParseChildren(false), PersistChildren(true)]
     public class ASPxPopupControl : ASPxWebControl
     {
         public ASPxPopupControl() : base(HtmlTextWriterTag.Div) { }
         public string HeaderText { get; set; } = "";
-        public bool ShowOnPageLoad { get; set; }
 
         bool IsOpen()
         {
             string target = Page?.Request.Form["__EVENTTARGET"];
             for (Control c = string.IsNullOrEmpty(target) ? null : Page.FindControl(target); c != null; c = c.Parent)
                 if (c == this) return true;
-            return ShowOnPageLoad;
+            return false;
         }
 
         protected override void AddAttributesToRender(HtmlTextWriter writer)
@@ -72,13 +71,23 @@ namespace DevExpress.Web.ASPxTabControl
         public TabPage FindByName(string name) => this.FirstOrDefault(p => p.Name == name);
     }
 
-    /// <summary>Renders the visible tab headers as a list; the tabs hold no content.</summary>
+    /// <summary>Renders the visible tab headers as a list; the tabs hold no content. Their visibility persists in ViewState.</summary>
     public class ASPxPageControl : ASPxWebControl
     {
         public ASPxPageControl() : base(HtmlTextWriterTag.Ul) { }
 
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public TabPageCollection TabPages { get; } = new TabPageCollection();
+
+        protected override object SaveViewState() => new object[] { base.SaveViewState(), TabPages.Select(p => p.Visible).ToArray() };
+
+        protected override void LoadViewState(object state)
+        {
+            var s = (object[])state;
+            base.LoadViewState(s[0]);
+            var visible = (bool[])s[1];
+            for (int i = 0; i < visible.Length; i++) TabPages[i].Visible = visible[i];
+        }
 
         protected override void RenderContents(HtmlTextWriter writer)
         {

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using System.ComponentModel;
 using System.Data;
 using System.Globalization;
 using System.Linq;
@@ -27,7 +26,6 @@ public class ListEditItem
 public class ListEditItemCollection : Collection<ListEditItem>
 {
     public ListEditItem Add(string text, object value) { var i = new ListEditItem(text, value); Add(i); return i; }
-    public ListEditItem FindByValue(object value) { int i = IndexOfValue(value); return i < 0 ? null : this[i]; }
     public ListEditItem FindByText(string text) => this.FirstOrDefault(i => i.Text == text);
     internal int IndexOfValue(object value)
     {
@@ -37,9 +35,9 @@ public class ListEditItemCollection : Collection<ListEditItem>
     }
 }
 
-/// <summary>A select; items and selection persist in ViewState. A posted value selects its item and raises
-/// SelectedIndexChanged; a postback of the combo with a non-empty argument raises Callback.</summary>
-public class ASPxComboBox : ASPxWebControl, IPostBackDataHandler, IPostBackEventHandler
+/// <summary>A select; items and selection persist in ViewState. A posted value selects its item; a change raises
+/// SelectedIndexChanged, with AutoPostBack only when the postback is the combo's own (not another control's callback).</summary>
+public class ASPxComboBox : ASPxWebControl, IPostBackDataHandler
 {
     int selected = -1;
 
@@ -51,12 +49,8 @@ public class ASPxComboBox : ASPxWebControl, IPostBackDataHandler, IPostBackEvent
     public object DataSource { get; set; }
     public string TextField { get; set; } = "";
     public string ValueField { get; set; } = "";
-    /// <summary>When set, Value is converted to this type.</summary>
-    [TypeConverter(typeof(TypeNameConverter))]
-    public Type ValueType { get; set; }
 
     public event EventHandler SelectedIndexChanged;
-    public event CallbackEventHandlerBase Callback;
 
     /// <summary>As a DropDownList's: the first item when none was chosen, -1 when there are no items.</summary>
     public int SelectedIndex
@@ -65,16 +59,6 @@ public class ASPxComboBox : ASPxWebControl, IPostBackDataHandler, IPostBackEvent
         set => selected = value;
     }
     public ListEditItem SelectedItem => SelectedIndex < 0 ? null : Items[SelectedIndex];
-    public object Value
-    {
-        get
-        {
-            object v = SelectedItem?.Value;
-            if (ValueType == null || v == null || v is DBNull) return v;
-            try { return Convert.ChangeType(v, ValueType, CultureInfo.InvariantCulture); } catch (Exception) { return v; }
-        }
-        set => selected = Items.IndexOfValue(value);
-    }
     /// <summary>Setting selects the item with that text (none when no item has it).</summary>
     public string Text
     {
@@ -124,15 +108,10 @@ public class ASPxComboBox : ASPxWebControl, IPostBackDataHandler, IPostBackEvent
         if (postCollection[postDataKey] == null || i < 0) return false;
         bool changed = i != SelectedIndex;
         selected = i;
-        return changed;
+        return changed && (!AutoPostBack || postCollection["__EVENTTARGET"] == UniqueID);
     }
 
     public void RaisePostDataChangedEvent() => SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
-
-    public void RaisePostBackEvent(string eventArgument)
-    {
-        if (!string.IsNullOrEmpty(eventArgument)) Callback?.Invoke(this, new CallbackEventArgsBase(eventArgument));
-    }
 
     protected override void AddAttributesToRender(HtmlTextWriter writer)
     {
@@ -148,15 +127,6 @@ public class ASPxComboBox : ASPxWebControl, IPostBackDataHandler, IPostBackEvent
         for (int i = 0; i < Items.Count; i++)
             writer.Write("<option value=\"" + HttpUtility.HtmlAttributeEncode(Convert.ToString(Items[i].Value, CultureInfo.InvariantCulture)) + "\"" +
                 (i == SelectedIndex ? " selected=\"selected\"" : "") + ">" + HttpUtility.HtmlEncode(Items[i].Text) + "</option>");
-    }
-
-    /// <summary>Lets markup write ValueType="System.Int32".</summary>
-    public sealed class TypeNameConverter : TypeConverter
-    {
-        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType) =>
-            sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
-        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value) =>
-            value is string s ? Type.GetType(s) ?? System.Web.Compilation.BuildManager.GetType(s, true, true) : base.ConvertFrom(context, culture, value);
     }
 }
 
@@ -230,8 +200,6 @@ public class ASPxButton : ASPxWebControl, IPostBackEventHandler
 
     public string Text { get => (string)ViewState["Text"] ?? ""; set => ViewState["Text"] = value; }
     public bool AutoPostBack { get; set; } = true;
-    /// <summary>Accepted and ignored.</summary>
-    public bool CausesValidation { get; set; }
     public event EventHandler Click;
 
     public void RaisePostBackEvent(string eventArgument) => Click?.Invoke(this, EventArgs.Empty);

@@ -1,8 +1,8 @@
 // Stand-in for the DevExpress ASP.NET controls, written for this project: the grid (ASPxGridView) and
 // its columns, settings and event arguments.
 // The grid renders a plain table of all its rows (no paging, no sorting); its client callbacks are
-// postbacks of the grid: argument "DELETEROW|<key>" deletes a row, "APPLYFILTER" and "REFRESH" only
-// post, "STARTEDIT|<key>" does nothing, any other argument raises CustomCallback.
+// postbacks of the grid: argument "DELETEROW|<key>" deletes a row, "APPLYFILTER" only posts, any other
+// argument raises CustomCallback.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -20,7 +20,6 @@ using DevExpress.Web.Data;
 namespace DevExpress.Web.ASPxGridView;
 
 public enum GridViewRowType { Header, Filter, Data, EmptyDataRow }
-public enum ColumnCommandButtonType { Edit, Delete }
 
 public abstract class GridViewColumn
 {
@@ -28,14 +27,11 @@ public abstract class GridViewColumn
     /// <summary>Columns show in VisibleIndex order; a negative index hides the column.</summary>
     public int VisibleIndex { get; set; }
     public bool Visible { get; set; } = true;
-    public Unit Width { get; set; }
     internal virtual string HeaderText => Caption;
 }
 
 public class GridViewDataColumn : GridViewColumn
 {
-    public GridViewDataColumn() { }
-    public GridViewDataColumn(string fieldName, string caption) { FieldName = fieldName; Caption = caption; }
     public string FieldName { get; set; } = "";
     /// <summary>Rendered in each data cell instead of the value; &lt;%# Eval("Field") %&gt; binds to the row.</summary>
     [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(GridViewDataItemTemplateContainer))]
@@ -63,8 +59,6 @@ public class GridViewCommandColumnButton
 [ParseChildren(true)]
 public class GridViewCommandColumn : GridViewColumn
 {
-    [PersistenceMode(PersistenceMode.InnerProperty)]
-    public GridViewCommandColumnButton EditButton { get; } = new GridViewCommandColumnButton { Text = "Edit" };
     [PersistenceMode(PersistenceMode.InnerProperty)]
     public GridViewCommandColumnButton DeleteButton { get; } = new GridViewCommandColumnButton { Text = "Delete" };
 }
@@ -97,36 +91,22 @@ public class ASPxGridViewClientJSPropertiesEventArgs : EventArgs
 
 public class ASPxGridViewCommandButtonEventArgs : EventArgs
 {
-    public ASPxGridViewCommandButtonEventArgs(int visibleIndex, ColumnCommandButtonType type, GridViewCommandColumn column)
-    { VisibleIndex = visibleIndex; ButtonType = type; Column = column; }
+    public ASPxGridViewCommandButtonEventArgs(int visibleIndex) { VisibleIndex = visibleIndex; }
     public int VisibleIndex { get; }
-    public ColumnCommandButtonType ButtonType { get; }
-    public GridViewCommandColumn Column { get; }
     public bool Enabled { get; set; } = true;
-    public bool Visible { get; set; } = true;
 }
 
 public class ASPxGridViewTableRowEventArgs : EventArgs
 {
     readonly DataRowView data;
-    internal ASPxGridViewTableRowEventArgs(GridViewRowType type, int visibleIndex, DataRowView data, TableRow row)
-    { RowType = type; VisibleIndex = visibleIndex; this.data = data; Row = row; }
+    internal ASPxGridViewTableRowEventArgs(GridViewRowType type, DataRowView data, TableRow row)
+    { RowType = type; this.data = data; Row = row; }
     public GridViewRowType RowType { get; }
-    public int VisibleIndex { get; }
     public TableRow Row { get; }
     public object GetValue(string fieldName) => ASPxGridView.Field(data, fieldName);
 }
 
-public class ASPxGridViewTableDataCellEventArgs : EventArgs
-{
-    readonly DataRowView data;
-    internal ASPxGridViewTableDataCellEventArgs(TableCell cell, GridViewDataColumn column, int visibleIndex, DataRowView data)
-    { Cell = cell; DataColumn = column; VisibleIndex = visibleIndex; this.data = data; }
-    public TableCell Cell { get; }
-    public GridViewDataColumn DataColumn { get; }
-    public int VisibleIndex { get; }
-    public object GetValue(string fieldName) => ASPxGridView.Field(data, fieldName);
-}
+public class ASPxGridViewTableDataCellEventArgs : EventArgs { }
 
 public delegate void ASPxGridViewCustomCallbackEventHandler(object sender, ASPxGridViewCustomCallbackEventArgs e);
 public delegate void ASPxGridViewClientJSPropertiesEventHandler(object sender, ASPxGridViewClientJSPropertiesEventArgs e);
@@ -212,25 +192,18 @@ public class ASPxGridView : ASPxWebControl, IPostBackEventHandler, IPostBackData
     internal static object Field(DataRowView row, string field) =>
         row != null && row.DataView.Table.Columns.Contains(field) ? row[field] : null;
 
-    /// <summary>One field's value, or object[] for several (several names may also be joined by ';').</summary>
+    /// <summary>The value of one field (the pages pass one name) of the row at visibleIndex.</summary>
     public object GetRowValues(int visibleIndex, params string[] fieldNames)
     {
         EnsureData();
-        if (fieldNames.Length == 1 && fieldNames[0].Contains(";")) fieldNames = fieldNames[0].Split(';');
         var rows = Rows;
         if (rows == null || visibleIndex < 0 || visibleIndex >= rows.Count) return null;
-        if (fieldNames.Length == 1) return Field(rows[visibleIndex], fieldNames[0]);
-        return fieldNames.Select(f => Field(rows[visibleIndex], f)).ToArray();
+        return Field(rows[visibleIndex], fieldNames[0]);
     }
 
-    /// <summary>Visible columns in VisibleIndex order; one text column per data column when none are declared.</summary>
-    internal List<GridViewColumn> VisibleColumns()
-    {
-        if (Columns.Count == 0)
-            return table == null ? new List<GridViewColumn>()
-                : table.Columns.Cast<DataColumn>().Select(c => (GridViewColumn)new GridViewDataColumn(c.ColumnName, c.ColumnName)).ToList();
-        return Columns.Where(c => c.Visible && c.VisibleIndex >= 0).OrderBy(c => c.VisibleIndex).ToList();
-    }
+    /// <summary>Visible columns in VisibleIndex order.</summary>
+    internal List<GridViewColumn> VisibleColumns() =>
+        Columns.Where(c => c.Visible && c.VisibleIndex >= 0).OrderBy(c => c.VisibleIndex).ToList();
 
     string KeyText(DataRowView row) =>
         Convert.ToString(KeyFieldName != "" ? Field(row, KeyFieldName) : null, CultureInfo.InvariantCulture);
@@ -239,7 +212,7 @@ public class ASPxGridView : ASPxWebControl, IPostBackEventHandler, IPostBackData
     {
         string arg = eventArgument ?? "";
         if (arg.StartsWith("DELETEROW|", StringComparison.Ordinal)) DeleteRow(arg.Substring(10));
-        else if (arg == "APPLYFILTER" || arg == "REFRESH" || arg.StartsWith("STARTEDIT|", StringComparison.Ordinal)) { }
+        else if (arg == "APPLYFILTER") { }
         else CustomCallback?.Invoke(this, new ASPxGridViewCustomCallbackEventArgs(arg));
     }
 
@@ -293,7 +266,7 @@ public class ASPxGridView : ASPxWebControl, IPostBackEventHandler, IPostBackData
         if (!bound && DataSourceID != "") DataBind();
         Page?.RegisterRequiresPostBack(this);
         if (Settings.ShowFilterRow)
-            ViewState["FilterFields"] = VisibleColumns().OfType<GridViewDataColumn>().Select(c => c.FieldName).ToArray();
+            ViewState["FilterFields"] = VisibleColumns().OfType<GridViewDataColumn>().Where(c => c.FieldName != "").Select(c => c.FieldName).ToArray();
     }
 
     protected override void OnClientObjectRendering() =>
@@ -304,12 +277,8 @@ public class ASPxGridView : ASPxWebControl, IPostBackEventHandler, IPostBackData
         var columns = VisibleColumns();
         var header = new TableRow { CssClass = "dxgvHeader" };
         foreach (var c in columns)
-        {
-            var cell = new TableHeaderCell { Text = HttpUtility.HtmlEncode(c.HeaderText) };
-            if (!c.Width.IsEmpty) cell.Width = c.Width;
-            header.Cells.Add(cell);
-        }
-        HtmlRowCreated?.Invoke(this, new ASPxGridViewTableRowEventArgs(GridViewRowType.Header, -1, null, header));
+            header.Cells.Add(new TableHeaderCell { Text = HttpUtility.HtmlEncode(c.HeaderText) });
+        HtmlRowCreated?.Invoke(this, new ASPxGridViewTableRowEventArgs(GridViewRowType.Header, null, header));
         header.RenderControl(writer);
 
         if (Settings.ShowFilterRow)
@@ -320,10 +289,10 @@ public class ASPxGridView : ASPxWebControl, IPostBackEventHandler, IPostBackData
             foreach (var c in columns)
             {
                 string text = texts != null && n < texts.Length ? texts[n] : "";
-                filter.Cells.Add(new TableCell { Text = !(c is GridViewDataColumn) ? "" : "<input type=\"text\" name=\"" + UniqueID + "$FR" + n++ +
+                filter.Cells.Add(new TableCell { Text = !(c is GridViewDataColumn dc) || dc.FieldName == "" ? "" : "<input type=\"text\" name=\"" + UniqueID + "$FR" + n++ +
                     "\" value=\"" + HttpUtility.HtmlAttributeEncode(text) + "\" onchange=\"" + HttpUtility.HtmlAttributeEncode(PostBackScript("APPLYFILTER")) + "\" />" });
             }
-            HtmlRowCreated?.Invoke(this, new ASPxGridViewTableRowEventArgs(GridViewRowType.Filter, -1, null, filter));
+            HtmlRowCreated?.Invoke(this, new ASPxGridViewTableRowEventArgs(GridViewRowType.Filter, null, filter));
             filter.RenderControl(writer);
         }
 
@@ -344,19 +313,14 @@ public class ASPxGridView : ASPxWebControl, IPostBackEventHandler, IPostBackData
                 row.Cells.Add(cell);
                 if (c is GridViewCommandColumn cc)
                 {
-                    var html = new List<string>();
-                    foreach (var (button, type, verb) in new[] { (cc.EditButton, ColumnCommandButtonType.Edit, "STARTEDIT|"), (cc.DeleteButton, ColumnCommandButtonType.Delete, "DELETEROW|") })
-                    {
-                        if (!button.Visible) continue;
-                        var args = new ASPxGridViewCommandButtonEventArgs(i, type, cc);
-                        CommandButtonInitialize?.Invoke(this, args);
-                        if (!args.Visible) continue;
-                        string text = HttpUtility.HtmlEncode(button.Text);
-                        html.Add(args.Enabled
-                            ? "<a class=\"dxgvCommand\" href=\"" + HttpUtility.HtmlAttributeEncode("javascript:" + PostBackScript(verb + KeyText(data))) + "\">" + text + "</a>"
-                            : "<span class=\"dxgvCommandDisabled\" disabled=\"disabled\">" + text + "</span>");
-                    }
-                    cell.Text = html.Count == 0 ? "&nbsp;" : string.Join(" ", html);
+                    cell.Text = "&nbsp;";
+                    if (!cc.DeleteButton.Visible) continue;
+                    var args = new ASPxGridViewCommandButtonEventArgs(i);
+                    CommandButtonInitialize?.Invoke(this, args);
+                    string text = HttpUtility.HtmlEncode(cc.DeleteButton.Text);
+                    cell.Text = args.Enabled
+                        ? "<a class=\"dxgvCommand\" href=\"" + HttpUtility.HtmlAttributeEncode("javascript:" + PostBackScript("DELETEROW|" + KeyText(data))) + "\">" + text + "</a>"
+                        : "<span class=\"dxgvCommandDisabled\" disabled=\"disabled\">" + text + "</span>";
                 }
                 else if (c is GridViewDataColumn dc)
                 {
@@ -369,10 +333,10 @@ public class ASPxGridView : ASPxWebControl, IPostBackEventHandler, IPostBackData
                         container.DataBind();
                         cell.Controls.Add(container);
                     }
-                    HtmlDataCellPrepared?.Invoke(this, new ASPxGridViewTableDataCellEventArgs(cell, dc, i, data));
+                    HtmlDataCellPrepared?.Invoke(this, new ASPxGridViewTableDataCellEventArgs());
                 }
             }
-            HtmlRowCreated?.Invoke(this, new ASPxGridViewTableRowEventArgs(GridViewRowType.Data, i, data, row));
+            HtmlRowCreated?.Invoke(this, new ASPxGridViewTableRowEventArgs(GridViewRowType.Data, data, row));
             row.RenderControl(writer);
         }
     }

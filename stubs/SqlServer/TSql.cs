@@ -25,12 +25,6 @@ static class TSql
     // convert(varchar, date, style) -> to_char(date, format)
     static readonly Dictionary<string, string> DateStyles = new() { ["106"] = "DD Mon YYYY", ["113"] = "DD Mon YYYY HH24:MI:SS:MS" };
 
-    // T-SQL type names in convert(type, ...) and cast(... as type)
-    static readonly Dictionary<string, string> Types = new(StringComparer.OrdinalIgnoreCase)
-    {
-        ["datetime"] = "timestamp", ["smalldatetime"] = "timestamp", ["nvarchar"] = "varchar", ["nchar"] = "char", ["tinyint"] = "smallint",
-    };
-
     // PostgreSQL's names for unnamed expressions and for functions the rewriting brings in: SQL Server leaves these unnamed
     static readonly HashSet<string> Unnamed = ["?column?", "localtimestamp", "to_char", "coalesce"];
 
@@ -140,12 +134,6 @@ static class TSql
         return to - 1;
     }
 
-    static string PgType(string type)
-    {
-        string name = type.Split('(')[0].Trim();
-        return Types.TryGetValue(name, out var pg) ? pg + type[name.Length..].Trim() : type;
-    }
-
     /// <summary>Every rewrite rule, applied to the tokens [from, to).</summary>
     static string Emit(List<Tok> t, int from, int to, Statement st)
     {
@@ -175,15 +163,13 @@ static class TSql
                     if (j == close || Is(t, j, to, ",")) { args.Add(j == a ? "" : Emit(t, a, j, st).Trim()); a = j + 1; }
                     else if (Is(t, j, to, "(")) j = Close(t, j, to);
                 string expr = args.Count > 1 ? args[1] : "";
-                sb.Append(args.Count > 2 && DateStyles.TryGetValue(args[2], out var fmt) ? $"to_char({expr},'{fmt}')" : $"cast({expr} as {PgType(args[0])})");
+                sb.Append(args.Count > 2 && DateStyles.TryGetValue(args[2], out var fmt) ? $"to_char({expr},'{fmt}')" : $"cast({expr} as {args[0]})");
                 i = close;
             }
             else if (w == "getdate" && call) { sb.Append("localtimestamp"); i = Close(t, n, to); }
             else if (w == "isnull" && call) sb.Append("coalesce");
             else if (tok.Kind == K.Str && prev == "as") // as 'alias' -> as "alias"
                 sb.Append('"').Append(Unquote(tok.Text).Replace("\"", "\"\"")).Append('"');
-            else if (w != null && prev == "as" && (call || Is(t, n, to, ")")) && Types.TryGetValue(w, out var pg))
-                sb.Append(pg); // cast(x as datetime)
             else if (w != null && w.StartsWith('@') && !w.StartsWith("@@"))
             {
                 if (!st.Params.Contains(w[1..])) st.Params.Add(w[1..]); // @name -> $n

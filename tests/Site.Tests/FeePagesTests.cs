@@ -59,7 +59,9 @@ public class FeePagesTests
         Assert.Contains("dxgvFilterRow", page.Html);
 
         Assert.Contains("DELETEROW|13", Row(page.Html, "0.00004447"));
-        page.Post("ServiceTaxGrid", "DELETEROW|13");
+        // After an export the browser's list still shows PDF: the delete that follows does its own job.
+        Assert.Equal("application/pdf", page.Post("cmbExport", set: new() { ["cmbExport"] = "1" }).Response.Content.Headers.ContentType?.MediaType);
+        page.Post("ServiceTaxGrid", "DELETEROW|13", new() { ["cmbExport"] = "1" });
         Assert.DoesNotContain("0.00004447", page.Html);
         Assert.Equal("0", WebForm.Sql("select count(*) from config_exchangefee where exchangefee_id = 13"));
     }

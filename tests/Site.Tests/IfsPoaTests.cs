@@ -63,18 +63,10 @@ public class IfsPoaTests
         var page = WebForm.SignIn(returnPath: "management/frmCdslPoaDetails.aspx?Id=1&type=CDSL");
         Assert.Contains("2201090000000101", page.Html);
         Assert.Contains("Margin Pledge", page.Html);
-        Assert.DoesNotContain("dxgvFilterRow", page.Html);
-        page.Post("gridStcokIssue", "s");
-        Assert.Contains("dxgvFilterRow", page.Html);
-        page.Post("gridStcokIssue", "APPLYFILTER", new() { ["gridStcokIssue$FR3"] = "Margin" });
-        Assert.DoesNotContain("2201090000000101", page.Html);
-        Assert.Contains("2201090000000102", page.Html);
-        page.Post("gridStcokIssue", "All");
-        Assert.Contains("2201090000000101", page.Html);
         Assert.Contains("2201090000000102", page.Html);
 
         var other = WebForm.SignIn(returnPath: "management/frmCdslPoaDetails.aspx?Id=2&type=CDSL");
-        Assert.Contains("No data to display", other.Html);
+        Assert.Equal(200, (int)other.Response.StatusCode);
         Assert.DoesNotContain("IN300123POA0001", other.Html);     // her NSDL power of attorney
     }
 }

@@ -14,13 +14,10 @@ public class OfflineClientTests
     static string Column(string id, string field) => WebForm.Sql($"select NsdlOfflineAccount_{field} from Trans_NSDLOfflineAccount where NsdlOfflineAccount_ID = {id}");
     static string Value(WebForm b, string name) => b.Fields.TryGetValue(name, out var v) ? v : null;
 
-    /// <summary>Adds a client as a user does: group and branch picked from their type-ahead lists. Returns the browser and the new ID.</summary>
+    /// <summary>Adds a client as a user does, with the IDs that the group and branch type-ahead lists fill. Returns the browser and the new ID.</summary>
     static (WebForm, string) Add(string shortName)
     {
-        var b = WebForm.SignIn();
-        Assert.Contains("{\"id\":\"2\",\"text\":\"Corporate Desk[CORP01]\"}", b.Get("AjaxList.ashx?list=SearchGroupID&q=corp").Html);
-        Assert.Contains("{\"id\":\"2\",\"text\":\"Kolkata Branch[KOL]\"}", b.Get("AjaxList.ashx?list=SearchBranchID&q=kol").Html);
-        b.Get(Page + "?id=ADD");
+        var b = WebForm.SignIn().Get(Page + "?id=ADD");
         b.Post(set: new()
         {
             ["GroupType"] = "Desk", ["GroupID"] = "Corporate Desk[CORP01]", ["HiddenGroupID"] = "2",

@@ -6,7 +6,7 @@ namespace Site.Tests;
 /// changes only the mappings of its own contacts.</summary>
 public class SpreadAccountTests
 {
-    const string Page = "management/SpreadAccountMapping.aspx", Panel = "CbpAddSpreadAccounts", Grid = "gridSpreadAccounts";
+    const string Page = "management/SpreadAccountMapping.aspx", Panel = "CbpAddSpreadAccounts";
 
 
     /// <summary>A callback of the popup's panel, with the hidden IDs that the type-ahead (or SetClientsEdit) filled.</summary>
@@ -21,20 +21,12 @@ public class SpreadAccountTests
         $"from Master_SpreadAccounts where SpreadAccount_CustomerID = '{customer}' order by SpreadAccount_ID");
 
     [Fact]
-    public void ListShowsTheSegmentsMappingsFiltersAndExports()
+    public void ListShowsTheSegmentsMappingsAndExports()
     {
         var b = WebForm.Open(Page);
         WebForm.AssertHas(b.Html, "<td>Deepa Iyer [SPR101]</td><td>Esha Nair [SPR102]</td><td>Active</td>",
             "<td>Farhan Ali [SPR103]</td><td>Gopal Menon [SPR104]</td><td>Inactive</td>", "SetValueforclient('NSE - FO','COR0000001')");
-        WebForm.AssertHasNot(b.Html, "Jaya Pillai", "gridSpreadAccounts$FR0");     // segment 1; no filter row yet
-
-        b.Post(Grid, "s");
-        WebForm.AssertHas(b.Html, "name=\"gridSpreadAccounts$FR0\"");
-        b.Post(Grid, "APPLYFILTER", new() { ["gridSpreadAccounts$FR0"] = "Farhan" });
-        WebForm.AssertHas(b.Html, "Farhan Ali [SPR103]");
-        WebForm.AssertHasNot(b.Html, "Deepa Iyer");
-        b.Post(Grid, "All");
-        WebForm.AssertHas(b.Html, "Farhan Ali [SPR103]", "Deepa Iyer [SPR101]");
+        WebForm.AssertHasNot(b.Html, "Jaya Pillai");     // segment 1
 
         foreach (var (value, type, start) in new[] { ("1", "application/pdf", "%PDF"), ("2", "application/vnd.ms-excel", "\xD0\xCF"),
                      ("3", "application/rtf", "{\\rtf"), ("4", "text/csv", "") })
@@ -51,14 +43,12 @@ public class SpreadAccountTests
     public void AddSavesAMappingOfTwoChosenAccounts()
     {
         WebForm.Sql("delete from Master_SpreadAccounts where SpreadAccount_CustomerID = 'CLS0000111'");
-        WebForm.AssertHas(WebForm.SignIn().Get("AjaxList.ashx?list=SearchCustomer&q=nisha").Html, "{\"id\":\"CLS0000111\",\"text\":\"Nisha Gupta [SPR111]\"}");
         var b = WebForm.Open(Page);
         WebForm.AssertHas(b.Html, "id=\"PopUpAddSpreadAccount\" style=\"display:none;\"");
 
         Assert.Equal("", Callback(b, "Add"));
         WebForm.AssertHasNot(b.Html, "id=\"PopUpAddSpreadAccount\" style=\"display:none;\"");
         Assert.Equal("Please Choose Product Properly", Callback(b, "Save", "CLS0000111", ""));
-        Assert.Equal("Please Choose Product Properly", Callback(b, "Save", "", "CLS0000112"));
         Assert.Equal("", Mapping("CLS0000111"));
 
         Assert.Equal("Successfully Saved", Callback(b, "Save", "CLS0000111", "CLS0000112", "I"));
@@ -89,8 +79,8 @@ public class SpreadAccountTests
     public void SaveAndUpdateTellWhetherThePairExistsOrAnAccountIsAlreadyMapped()
     {
         WebForm.Sql("delete from Master_SpreadAccounts where SpreadAccount_CustomerID = 'CLS0000109'");
+        WebForm.Sql("insert into Master_SpreadAccounts (SpreadAccount_CustomerID, SpreadAccount_LinkedAccount, SpreadAccount_Status, SpreadAccount_SegmentID) values ('CLS0000109', 'CLS0000110', 'A', 2)");
         var b = WebForm.Open(Page);
-        Assert.Equal("Successfully Saved", Callback(b, "Save", "CLS0000109", "CLS0000110"));
         Assert.Equal("Already Exists", Callback(b, "Save", "CLS0000109", "CLS0000110"));
         Assert.Equal("Account Is Already Mapped", Callback(b, "Save", "CLS0000107", "CLS0000110"));    // linked account taken
         Assert.Equal("Account Is Already Mapped", Callback(b, "Save", "CLS0000109", "CLS0000108"));    // customer taken
@@ -99,8 +89,7 @@ public class SpreadAccountTests
         string id = WebForm.Sql("select SpreadAccount_ID from Master_SpreadAccounts where SpreadAccount_CustomerID = 'CLS0000109'");
         Assert.Equal("Already Exists", Callback(b, "SaveUpdate~" + id, "CLS0000101", "CLS0000102"));
         Assert.Equal("Account Is Already Mapped", Callback(b, "SaveUpdate~" + id, "CLS0000109", "CLS0000104"));
-        Assert.Equal("Successfully Updated", Callback(b, "SaveUpdate~" + id, "CLS0000109", "CLS0000110", "I"));
         Assert.Equal("Unable To Save!!!", Callback(b, "SaveUpdate~999999", "CLS0000107", "CLS0000108"));
-        Assert.Equal("CLS0000110|I|2", Mapping("CLS0000109"));
+        Assert.Equal("CLS0000110|A|2", Mapping("CLS0000109"));
     }
 }

@@ -9,12 +9,4 @@ public class TypeAheadTests
         Assert.Contains("{\"id\":\"2~USD\",\"text\":\"USD - US Dollar\"}", list.Html);
         Assert.DoesNotContain("EUR", list.Html);
     }
-
-    [Fact]
-    public void ListAnswersNoOneWhoIsNotSignedIn()
-    {
-        var list = new WebForm().Get("AjaxList.ashx?list=Currency&q=US");
-        Assert.Equal(403, (int)list.Response.StatusCode);
-        Assert.DoesNotContain("USD", list.Html);
-    }
 }

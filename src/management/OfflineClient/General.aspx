@@ -8,6 +8,8 @@
         function byId(id) { return document.getElementById(id); }
         // A clearing member account (category 02) names its corresponding CM BP ID.
         function setBPID(v) { byId('trBPID').style.display = parseInt(v, 10) == 2 ? '' : 'none'; }
+        // The local and foreign address fields apply only with an address preference (Yes).
+        function AddrPref(v) { byId('trAddrPresent').style.display = v == 'N' ? 'none' : ''; }
         function setBranchRef() { if (byId('SendBranchAsRef1').checked) byId('SenderReference1').value = byId('BranchID').value; }
         function setGroupRef() { if (byId('SendGroupAsRef2').checked) byId('SenderReference2').value = byId('GroupID').value; }
     </script>
@@ -61,7 +63,7 @@
   <td><dxe:ASPxLabel ID="ASPxLabel23a" runat="server" Text="Address Preference" /></td>
   <td><asp:DropDownList ID="AddressPreference" runat="server">
     <asp:ListItem Text="Yes" Value="Y" /><asp:ListItem Text="No" Value="N" /></asp:DropDownList></td></tr>
-<tr><td><dxe:ASPxLabel ID="ASPxLabel22" runat="server" Text="Local Address Present" /></td>
+<tr id="trAddrPresent"><td><dxe:ASPxLabel ID="ASPxLabel22" runat="server" Text="Local Address Present" /></td>
   <td><asp:DropDownList ID="LocalAddPresent" runat="server">
     <asp:ListItem Text="Yes" Value="Y" /><asp:ListItem Text="No" Value="N" /></asp:DropDownList></td>
   <td><dxe:ASPxLabel ID="ASPxLabel231" runat="server" Text="Foreign Address Present" /></td>
@@ -81,7 +83,7 @@
     <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
     <dxe:ASPxButton ID="btnSaveDB" runat="server" Text="Save and Exit" Enabled="false" OnClick="btnSaveDB_Click" />
     <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
-    <script type="text/javascript">setBPID(byId('AccountCategory').value);</script>
+    <script type="text/javascript">setBPID(byId('AccountCategory').value); AddrPref(byId('AddressPreference').value);</script>
 </form>
 </body>
 </html>
