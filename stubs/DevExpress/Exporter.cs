@@ -32,7 +32,7 @@ public class ASPxGridViewExporter : Control
         var grid = (NamingContainer?.FindControl(GridViewID) ?? Page?.FindControl(GridViewID)) as ASPxGridView
             ?? throw new HttpException("GridViewID '" + GridViewID + "' of exporter '" + ID + "' names no ASPxGridView.");
         grid.EnsureData();
-        var columns = grid.VisibleColumns().OfType<GridViewDataColumn>().Where(c => c.FieldName != "").ToList();
+        var columns = grid.FieldColumns();
         var data = new List<object[]> { columns.Select(c => (object)c.HeaderText).ToArray() };
         if (grid.Rows != null)
             foreach (DataRowView r in grid.Rows) data.Add(columns.Select(c => ASPxGridView.Field(r, c.FieldName)).ToArray());

@@ -205,6 +205,9 @@ public class ASPxGridView : ASPxWebControl, IPostBackEventHandler, IPostBackData
     internal List<GridViewColumn> VisibleColumns() =>
         Columns.Where(c => c.Visible && c.VisibleIndex >= 0).OrderBy(c => c.VisibleIndex).ToList();
 
+    /// <summary>The visible columns that show a field: those with a filter box, and those exported.</summary>
+    internal List<GridViewDataColumn> FieldColumns() => VisibleColumns().OfType<GridViewDataColumn>().Where(c => c.FieldName != "").ToList();
+
     string KeyText(DataRowView row) =>
         Convert.ToString(KeyFieldName != "" ? Field(row, KeyFieldName) : null, CultureInfo.InvariantCulture);
 
@@ -266,7 +269,7 @@ public class ASPxGridView : ASPxWebControl, IPostBackEventHandler, IPostBackData
         if (!bound && DataSourceID != "") DataBind();
         Page?.RegisterRequiresPostBack(this);
         if (Settings.ShowFilterRow)
-            ViewState["FilterFields"] = VisibleColumns().OfType<GridViewDataColumn>().Where(c => c.FieldName != "").Select(c => c.FieldName).ToArray();
+            ViewState["FilterFields"] = FieldColumns().Select(c => c.FieldName).ToArray();
     }
 
     protected override void OnClientObjectRendering() =>
