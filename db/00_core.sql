@@ -23,8 +23,8 @@ create table Master_Settlements (settlements_exchangesegmentid int, Settlements_
 
 insert into tbl_master_company values ('COR0000001', 'Demo Broking Ltd'), ('COR0000002', 'Second Broking Ltd');
 insert into tbl_master_exchange values ('EXC0000001', 'NSE'), ('EXC0000002', 'BSE');
-insert into tbl_master_companyExchange values (1, 'COR0000001', 'EXC0000001', 'CM', 'CM'), (2, 'COR0000001', 'EXC0000001', 'FO', 'FO'),
-    (3, 'COR0000002', 'EXC0000002', 'CM', 'CM');
+insert into tbl_master_companyExchange values (1, 'COR0000001', 'EXC0000001', 'CM', 'TM'), (2, 'COR0000001', 'EXC0000001', 'FO', 'TM'),
+    (3, 'COR0000002', 'EXC0000002', 'CM', 'TM');
 insert into tbl_master_segment values (4, 'NSE-CM'), (5, 'NSE-FO');
 insert into tbl_master_user values (1, 'Demo User', 'demo', 'demo123', 'COR0000001', '2026-2027', 2, 2, 5, '2026001N'),
     (2, 'Limited User', 'limited', 'limited123', 'COR0000001', '2026-2027', 2, 2, 5, '2026001N');

@@ -32,7 +32,7 @@ create function PRC_TRADINGDETAILSFETCH(IFSENTITY_ID varchar) returns table("Com
     "TradeId" text, "CompanyId" text, "DateFrom" timestamp, "DateTo" timestamp) language plpgsql as $$
 begin
     return query
-    select trim(c.cmp_Name)::text, (x.exh_shortName || '-' || ce.exch_membershipType)::text,
+    select trim(c.cmp_Name)::text, (x.exh_shortName || '-' || ce.exch_segmentId)::text,
         (trim(coalesce(t.cnt_firstName, '')) || ' ' || trim(coalesce(t.cnt_lastName, '')) || ' [' || trim(coalesce(t.cnt_UCC, '')) || ']')::text,
         e.IFSEntity_CustomerID::text, e.IFSEntity_SourceCompany::text, e.IFSEntity_DateFrom, e.IFSEntity_DateTo
     from Master_IFSTradingEntity e

@@ -37,6 +37,7 @@ public partial class management_ExchangeFee : System.Web.UI.Page, System.Web.Ses
         if (System.Web.HttpContext.Current.Session["userid"] == null)
         {
             Page.ClientScript.RegisterStartupScript(GetType(), "SighOff", "<script>SignOff();</script>");
+            oDBEngine.Call_CheckPageaccessebility(HttpContext.Current.Request.Url.ToString());
 
         }
         DBEngine Obj = new DBEngine(System.Configuration.ConfigurationSettings.AppSettings["DBConnectionDefault"]);

@@ -190,7 +190,7 @@ public partial class management_FXCoversionMarginRateEntry : System.Web.UI.Page,
         GridFXMR.JSProperties["cpMessage"] = "";
 
         DataTable DT = myDB.GetDataTable("select FxMargin_DateTo from Trans_FxMargin where FxMargin_ID='" + Code + "'");
-        if (DT.Rows[0]["FxMargin_DateTo"].ToString().Trim() != "")
+        if (DT.Rows.Count > 0 && DT.Rows[0]["FxMargin_DateTo"].ToString().Trim() != "")
         {
             GridFXMR.JSProperties["cpMessage"] = "Record is not allow to Delete as there is Rate Till Date exists.";                
         }

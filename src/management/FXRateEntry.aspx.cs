@@ -20,15 +20,15 @@ public partial class management_FXRateEntry : System.Web.UI.Page, System.Web.Ses
 
     protected void Page_Load(object sender, EventArgs e)
     {
-        int companyexchange = Convert.ToInt32(Session["ExchangeSegmentID"].ToString());
-
         #region Seesion Check
 
         if (Session["userid"] == null)
         {
             Page.ClientScript.RegisterStartupScript(this.GetType(), "SighOff", "<script>SignOff();</script>");
+            oDBEngine.Call_CheckPageaccessebility(HttpContext.Current.Request.Url.ToString());
         }
         #endregion
+        int companyexchange = Convert.ToInt32(Session["ExchangeSegmentID"].ToString());
 
         Page.ClientScript.RegisterStartupScript(this.GetType(), "heightL", "<script>height();</script>");
 

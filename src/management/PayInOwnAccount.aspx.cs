@@ -112,7 +112,7 @@ public partial class management_PayInOwnAccount : System.Web.UI.Page, System.Web
     }
     protected void BtnScreen_Click(object sender, EventArgs e)
     {
-        string SourceAcName = ddlSourceAc.SelectedItem.Value;
+        string SourceAcName = ddlSourceAc.SelectedValue;
         string[] SourceAcName2 = SourceAcName.Split('~');
         Procedure(SourceAcName2[0].ToString().Trim());
     }
@@ -245,20 +245,22 @@ public partial class management_PayInOwnAccount : System.Web.UI.Page, System.Web
 
         string path = oconverter.ConvertDataTableToXML(dtInstruction);
         string strConnection = ConfigurationManager.AppSettings["DBConnectionDefault"];
-        SqlConnection con = new SqlConnection(strConnection);
+        using (SqlConnection con = new SqlConnection(strConnection))
+        {
 
-        con.Open();
-        SqlCommand cmd = new SqlCommand("DeliveryProcessingPayInOwnAccount", con);
-        cmd.CommandType = CommandType.StoredProcedure;
-        cmd.Parameters.AddWithValue("@PayInOwnAccount", path);
-        cmd.Parameters.AddWithValue("@Finyear", Session["LastFinYear"].ToString().Trim());
-        cmd.Parameters.AddWithValue("@compID", Session["LastCompany"].ToString().Trim());
-        cmd.Parameters.AddWithValue("@segmentid", Session["usersegid"].ToString().Trim());
-        cmd.Parameters.AddWithValue("@TransferDate", Convert.ToDateTime(DtTransferDate.Value));
-        cmd.Parameters.AddWithValue("@CreateUser", Session["userid"].ToString());
-        cmd.CommandTimeout = 0;
-        flag = cmd.ExecuteNonQuery();
-        con.Close();
+            con.Open();
+            SqlCommand cmd = new SqlCommand("DeliveryProcessingPayInOwnAccount", con);
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Parameters.AddWithValue("@PayInOwnAccount", path);
+            cmd.Parameters.AddWithValue("@Finyear", Session["LastFinYear"].ToString().Trim());
+            cmd.Parameters.AddWithValue("@compID", Session["LastCompany"].ToString().Trim());
+            cmd.Parameters.AddWithValue("@segmentid", Session["usersegid"].ToString().Trim());
+            cmd.Parameters.AddWithValue("@TransferDate", Convert.ToDateTime(DtTransferDate.Value));
+            cmd.Parameters.AddWithValue("@CreateUser", Session["userid"].ToString());
+            cmd.CommandTimeout = 0;
+            flag = cmd.ExecuteNonQuery();
+            con.Close();
+        }
         if (flag > 0)
         {
             ScriptManager.RegisterStartupScript(this, this.GetType(), "JJ", "RecordDisplay('4');", true);

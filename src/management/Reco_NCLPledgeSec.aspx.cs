@@ -64,6 +64,7 @@ public partial class management_Reco_NCLPledgeSec : System.Web.UI.Page, System.W
 
     protected void BtnGenerate_Click(object sender, EventArgs e)
     {
+        string serverpath = "", strNewPayment = "";
         try
         {
             DataTable dt = new DataTable();
@@ -79,11 +80,11 @@ public partial class management_Reco_NCLPledgeSec : System.Web.UI.Page, System.W
             hdnFileName.Value = filename.ToString();
 
 
-            String serverpath = Server.MapPath(System.Configuration.ConfigurationManager.AppSettings["SaveCSV"].ToString() + Guid.NewGuid().ToString("N"));
+            serverpath = Server.MapPath(System.Configuration.ConfigurationManager.AppSettings["SaveCSV"].ToString() + Guid.NewGuid().ToString("N"));
             OFDSelectFile.PostedFile.SaveAs(serverpath);
             FileInfo fi1 = new FileInfo(serverpath);
 
-            string strNewPayment = System.IO.Path.Combine(System.Configuration.ConfigurationManager.AppSettings["SaveCSVsql"], filename);
+            strNewPayment = System.IO.Path.Combine(System.Configuration.ConfigurationManager.AppSettings["SaveCSVsql"], Path.GetFileName(serverpath));
             File.Copy(serverpath, strNewPayment, true);
             File.AppendAllText(strNewPayment, "aa");
 
@@ -157,6 +158,17 @@ public partial class management_Reco_NCLPledgeSec : System.Web.UI.Page, System.W
         {
             importstatus.Text = ex.Message.ToString() + "<br>";
             importstatus.Text += "Error Generating. Please try again";
+        }
+        finally
+        {
+            if (File.Exists(serverpath))
+            {
+                File.Delete(serverpath);
+            }
+            if (File.Exists(strNewPayment))
+            {
+                File.Delete(strNewPayment);
+            }
         }
     }
 }

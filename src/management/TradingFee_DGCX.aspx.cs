@@ -23,6 +23,7 @@ public partial class management_TradingFee_DGCX : System.Web.UI.Page
         if (System.Web.HttpContext.Current.Session["userid"] == null)
         {
             Page.ClientScript.RegisterStartupScript(this.GetType(), "SighOff", "<script>SignOff();</script>");
+            this.oDBEngine.Call_CheckPageaccessebility(HttpContext.Current.Request.Url.ToString());
         }
         
         DBEngine oDBEngine = new DBEngine(System.Configuration.ConfigurationSettings.AppSettings["DBConnectionDefault"]);

@@ -72,11 +72,11 @@ public partial class management_cdslImpSattlement : System.Web.UI.Page,System.We
             StringBuilder sb = new StringBuilder();
             string empFilename = Path.GetFullPath(OFDSelectFile.PostedFile.FileName);
             string CompleteName = Path.GetFileName(OFDSelectFile.PostedFile.FileName);
-            string CsVFile = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + CompleteName);
+            string CsVFile = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + Path.GetRandomFileName());
             CsVFile = Path.ChangeExtension(CsVFile, ".csv");
             OFDSelectFile.PostedFile.SaveAs(CsVFile);
             FileInfo fi = new FileInfo(CsVFile);
-            string csvFile = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], CompleteName);
+            string csvFile = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], Path.GetFileName(CsVFile));
             string imgFile = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], "picturepath.csv");
             csvFile = Path.ChangeExtension(csvFile, ".csv");
 
@@ -113,9 +113,10 @@ public partial class management_cdslImpSattlement : System.Web.UI.Page,System.We
                         myconnection.Close();
                         importstatus.Text = "File " + CompleteName + " Successfully Updated ";
                     }
-                    catch
+                    catch (Exception ex)
                     {
-                        importstatus.Text = "File " + CompleteName + " Can not be Updated ";
+                        importstatus.Text = Server.HtmlEncode(ex.Message) + "<br>";
+                        importstatus.Text += "File " + CompleteName + " Can not be Updated ";
                     }
                 }
             }

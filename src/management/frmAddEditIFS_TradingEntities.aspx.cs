@@ -93,9 +93,13 @@ public partial class management_frmAddEditIFS_TradingEntities : System.Web.UI.Pa
         string[,] CompanyC = oDBEngine.GetFieldValue("tbl_master_company ", "top 10 cmp_internalid,ltrim(rtrim(cmp_Name)) as Name", " cmp_internalid is not null ", 2, "cmp_internalid");
         oDBEngine.AddDataToDropDownList(CompanyC, cmbCompSeg);
         cmbCompSeg.Items.Insert(0, new ListItem("--Select--", "0"));
-        DataTable dt_p = oDBEngine.GetDataTable("tbl_master_company c,tbl_master_companyExchange d,tbl_master_exchange e", "distinct top 10 d.exch_internalId,e.exh_shortName+'-'+d.exch_membershipType as Name", "c.cmp_internalid='" + dt.Rows[0]["CompanyId"].ToString().Replace("'", "''") + "' and c.cmp_internalid=d.exch_compId and d.exch_exchId=e.exh_cntId and d.exch_membershipType in('FO','COMM','CDX','CM')", "e.exh_shortName+'-'+d.exch_membershipType");
+        DataTable dt_p = oDBEngine.GetDataTable("tbl_master_company c,tbl_master_companyExchange d,tbl_master_exchange e", "distinct top 10 d.exch_internalId,e.exh_shortName+'-'+d.exch_segmentId as Name", "c.cmp_internalid='" + dt.Rows[0]["CompanyId"].ToString().Replace("'", "''") + "' and c.cmp_internalid=d.exch_compId and d.exch_exchId=e.exh_cntId and d.exch_segmentId in('FO','COMM','CDX','CM')", "e.exh_shortName+'-'+d.exch_segmentId");
         cmbSrcSeg.DataSource = dt_p;
         cmbSrcSeg.DataBind();
+        if (cmbCompSeg.Items.FindByText(dt.Rows[0]["Company"].ToString()) == null)
+        {
+            cmbCompSeg.Items.Add(new ListItem(dt.Rows[0]["Company"].ToString(), dt.Rows[0]["CompanyId"].ToString()));
+        }
         cmbCompSeg.Items.FindByText(dt.Rows[0]["Company"].ToString()).Selected = true;
         cmbSrcSeg.Items.FindByText(dt.Rows[0]["Segment"].ToString()).Selected = true;
 
@@ -103,7 +107,7 @@ public partial class management_frmAddEditIFS_TradingEntities : System.Web.UI.Pa
         txtTrader_hidden.Text = dt.Rows[0]["TradeId"].ToString();
         txtDateFrom.Value = Convert.ToDateTime(dt.Rows[0]["DateFrom"].ToString());
         txtDateFrom.EditFormatString = objConverter.GetDateFormat("Date");
-        if (dt.Rows[0]["DateTo"].ToString().Trim() != "1/1/1900 12:00:00 AM" && dt.Rows[0]["DateTo"].ToString().Trim() != null && dt.Rows[0]["DateTo"].ToString().Trim() != "")
+        if (dt.Rows[0]["DateTo"].ToString().Trim() != new DateTime(1900, 1, 1).ToString() && dt.Rows[0]["DateTo"].ToString().Trim() != null && dt.Rows[0]["DateTo"].ToString().Trim() != "")
         {
             txtDateTo.Value = Convert.ToDateTime(dt.Rows[0]["DateTo"].ToString());
         }

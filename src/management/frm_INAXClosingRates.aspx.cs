@@ -48,6 +48,7 @@ public class management_frm_INAXClosingRates : System.Web.UI.Page, IRequiresSess
     protected void BtnSave_Click(object sender, EventArgs e)
     {
         string strSaveLocation = string.Empty;
+        string filesaveas = string.Empty;
         oGenericMethod = new GenericMethod();
         oGenericStoreProcedure = new GenericStoreProcedure();
         try
@@ -58,7 +59,7 @@ public class management_frm_INAXClosingRates : System.Web.UI.Page, IRequiresSess
             strSaveLocation = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + Path.ChangeExtension(Path.GetRandomFileName(), ".csv"));
             OFDSelectFile.PostedFile.SaveAs(strSaveLocation);
             FileInfo PhysicalFilePath = new FileInfo(strSaveLocation);
-            string filesaveas = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], path);
+            filesaveas = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], Path.GetFileName(strSaveLocation));
             string file = PhysicalFilePath.FullName;
             string[] strSplitArr = new string[3];
             File.Copy(strSaveLocation, filesaveas, true);
@@ -81,8 +82,8 @@ public class management_frm_INAXClosingRates : System.Web.UI.Page, IRequiresSess
                     {
                         string strNowdateTime = string.Empty;
                         strNowdateTime = oDBEngine.GetDate().ToString("yyyyMMddHHmmss");
-                        string location = "../ExportFiles/ServerDebugging/Import_EDF_Trades" + strNowdateTime + ".txt";
-                        oGenericMethod.WriteFile(oGenericStoreProcedure.PrepareExecuteSpContent(strSplitArr, "Import_EDF_Trades"), location, false);
+                        string location = "../ExportFiles/ServerDebugging/Import_INAXClosingRates" + strNowdateTime + ".txt";
+                        oGenericMethod.WriteFile(oGenericStoreProcedure.PrepareExecuteSpContent(strSplitArr, "Import_INAXClosingRates"), location, false);
                     }
                     if (ds.Tables.Count > 0)
                     {
@@ -116,12 +117,17 @@ public class management_frm_INAXClosingRates : System.Web.UI.Page, IRequiresSess
         }
         catch (Exception)
         {
+            this.Page.ClientScript.RegisterStartupScript(this.GetType(), "JScript14", "<script language='javascript'>alert('Error importing. Please try again');</script>");
         }
         finally
         {
             if (strSaveLocation.Length > 0 && File.Exists(strSaveLocation))
             {
                 File.Delete(strSaveLocation);
+            }
+            if (filesaveas.Length > 0 && File.Exists(filesaveas))
+            {
+                File.Delete(filesaveas);
             }
         }
     }

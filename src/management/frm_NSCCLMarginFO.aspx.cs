@@ -27,7 +27,7 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
     FileInfo FIICXCSV;
     private string FilePath = "";
     DBEngine oDBEngine = new DBEngine(string.Empty);
-    private static string path, path1, FileName, s, time, cannotParse;
+    private string path, path1, FileName, s, time, cannotParse;
 
     #endregion
 
@@ -78,7 +78,7 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
                 cannotParse = string.Empty;
                 TransctionDescription td = new TransctionDescription();
                 FilePath = System.IO.Path.GetFullPath(MarketStatsSelectFile.PostedFile.FileName);
-                FileName = System.IO.Path.GetFileName(FilePath);
+                FileName = Path.ChangeExtension(Path.GetRandomFileName(), ".csv");
                 hdfname.Value = FileName;
                 string savedPath = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName);
                 MarketStatsSelectFile.PostedFile.SaveAs(savedPath);
@@ -138,6 +138,15 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
         }
         catch (Exception)
         {
+            if (File.Exists(Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName)))
+            {
+                File.Delete(Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName));
+            }
+            if (File.Exists(path))
+            {
+                File.Delete(path);
+            }
+            this.Page.ClientScript.RegisterStartupScript(this.GetType(), "PageScript", "<script language='javascript'>alert('Error importing. Please try again');</script>");
         }
     }
 
@@ -152,7 +161,7 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
 
     protected void btnYes_Click(object sender, EventArgs e)
     {
-        FileName = hdfname.Value;
+        FileName = Path.GetFileName(hdfname.Value);
 
         if (File.Exists(Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName)))
         {
@@ -164,7 +173,7 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
             time = string.Empty;
             cannotParse = string.Empty;
             TransctionDescription td = new TransctionDescription();
-            FileName = hdfname.Value;
+            FileName = Path.GetFileName(hdfname.Value);
             string savedPath = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName);
             MarketStatsSelectFile.PostedFile.SaveAs(savedPath);
             FileInfo fi = new FileInfo(savedPath);

@@ -85,6 +85,8 @@ public class FxTests
         WebForm.AssertHas(xml, "FX Currency Rate", "Srl No", "Rate Date", "From Currency", "To Currency", "Fx Rate", "Type", "Status", "Create User",
             "14 Dec 2026", "USD", "EUR", "Imported", "Demo User");
         WebForm.AssertHasNot(xml, "CurrencyID", "15 Dec 2026");
+        // A second export gives the same list.
+        WebForm.AssertHas(b.Post(set: new() { ["ddlExport"] = "X" }, submit: "btnExport").WorkbookStrings(), "Srl No", "Rate Date", "14 Dec 2026");
     }
 
     [Fact]

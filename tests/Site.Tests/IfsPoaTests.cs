@@ -30,7 +30,11 @@ public class IfsPoaTests
     {
         string id = WebForm.Sql("insert into master_ifstradingentity (ifsentity_company, ifsentity_segment, ifsentity_sourcecompany, ifsentity_sourcesegment, " +
             "ifsentity_customerid, ifsentity_datefrom, ifsentity_dateto) values ('COR0000001', 2, 'COR0000001', 1, 'TRD0000001', '2027-03-01', '1900-01-01') returning ifsentity_id").Split('\n')[0];
-        var page = WebForm.SignIn(returnPath: Entity + "Edit&docid=" + id);
+        // The company list holds the first ten companies; the entity's company comes after them.
+        WebForm.Sql("insert into tbl_master_company select 'AAA00000' || lpad(n::text, 2, '0'), 'Other Broking ' || n from generate_series(1, 10) n");
+        WebForm page;
+        try { page = WebForm.SignIn(returnPath: Entity + "Edit&docid=" + id); }
+        finally { WebForm.Sql("delete from tbl_master_company where cmp_internalid like 'AAA%'"); }
         Assert.Contains("<option selected=\"selected\" value=\"COR0000001\">Demo Broking Ltd</option>", page.Html);
         Assert.Contains("<option selected=\"selected\" value=\"1\">NSE-CM</option>", page.Html);
         Assert.Equal("Tarun Trader [TRD001]", page.Fields["txtTrader"]);

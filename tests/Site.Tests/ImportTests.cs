@@ -9,6 +9,10 @@ public class ImportTests
     static byte[] Data(string name) => File.ReadAllBytes(Path.Combine(WebForm.Root(), "tests", "data", name));
     static readonly byte[] Broken = Data("broken.csv"), Empty = [];
 
+    /// <summary>Files written since then to the folders the uploads are saved and copied to (SaveCSV, SaveCSVsql).</summary>
+    static string[] Leftovers(DateTime since) => new[] { Path.Combine(WebForm.Root(), "src", "Upload"), "/tmp/backoffice/import" }
+        .SelectMany(Directory.GetFiles).Where(f => File.GetLastWriteTime(f) >= since).ToArray();
+
     static WebForm Upload(string page, string field, string name, byte[] file, string submit = "BtnSave") =>
         WebForm.SignIn().Get("management/" + page).Post(submit: submit, fileField: field, fileName: name, file: file);
 
@@ -51,7 +55,9 @@ public class ImportTests
     public void NscclEmptyUploadIsRefusedAndBrokenFileImportsNothing()
     {
         Assert.Contains("alert('Selected File Cannot Be Blank!')", Upload("frm_NSCCLMarginFO.aspx", "MarketStatsSelectFile", "nsccl_empty.csv", Empty).Html);
-        Assert.DoesNotContain("Imported Successfully", Upload("frm_NSCCLMarginFO.aspx", "MarketStatsSelectFile", "nsccl_broken.csv", Broken).Html);
+        var start = DateTime.Now.AddSeconds(-1);
+        Assert.Contains("alert('Error importing. Please try again')", Upload("frm_NSCCLMarginFO.aspx", "MarketStatsSelectFile", "nsccl_broken.csv", Broken).Html);
+        Assert.Empty(Leftovers(start));
         Assert.Equal("0", WebForm.Sql("select count(*) from Trans_NSCCLMarginFO where NSCCLMarginFO_Date = '2026-12-18'"));
     }
 
@@ -70,8 +76,17 @@ public class ImportTests
             "from Trans_INAXClosingRates join Master_Products on Products_ID = INAXClosingRates_ProductID where INAXClosingRates_Date = '2026-12-17'"));
         // With GS_DEBUGSTATE at 1 the exec text goes to the debug folder.
         var debug = new DirectoryInfo(Path.Combine(WebForm.Root(), "src", "ExportFiles", "ServerDebugging"));
-        Assert.Contains(debug.GetFiles("Import_EDF_Trades*.txt").Where(f => f.LastWriteTime >= start).Select(f => File.ReadAllText(f.FullName)),
-            text => text.StartsWith("exec Import_EDF_Trades @Module='INAXClosingRates', @FilePath='/tmp/backoffice/import/inax_closing_rates.csv'"));
+        Assert.Contains(debug.GetFiles("Import_INAXClosingRates*.txt").Where(f => f.LastWriteTime >= start).Select(f => File.ReadAllText(f.FullName)),
+            text => text.StartsWith("exec Import_INAXClosingRates @Module='INAXClosingRates', @FilePath='/tmp/backoffice/import/"));
+    }
+
+    [Fact]
+    public void InaxBrokenFileAlertsAndLeavesNoCopy()
+    {
+        var start = DateTime.Now.AddSeconds(-1);
+        var page = Upload("frm_INAXClosingRates.aspx", "OFDSelectFile", "inax_broken.csv", Encoding.UTF8.GetBytes("RateDate,Product,ClosingRate\n2026-12-18,GOLD\n"));
+        Assert.Contains("alert('Error importing. Please try again')", page.Html);
+        Assert.Empty(Leftovers(start));
     }
 
     [Fact]
@@ -89,7 +104,7 @@ public class ImportTests
     {
         Assert.Contains("No records found!!", Upload("Reco_NCLPledgeSec.aspx", "OFDSelectFile", "ncl_empty.csv", Empty).Html);
         var page = Upload("Reco_NCLPledgeSec.aspx", "OFDSelectFile", "ncl_broken.csv", Broken);
-        Assert.Contains("Line 2 of /tmp/backoffice/import/ncl_broken.csv has 3 fields, 5 expected", page.Html);
+        Assert.Contains("has 3 fields, 5 expected", page.Html);
         Assert.Contains("Error Generating. Please try again", page.Html);
     }
 }

@@ -55,6 +55,23 @@ public class OfflineClientTests
         Assert.Contains("<NsdlOfflineAccount_ID>" + id + "</NsdlOfflineAccount_ID>", xml);
         Assert.Contains("<NsdlOfflineAccount_ShortName>" + name + "</NsdlOfflineAccount_ShortName>", xml);
         Assert.False(File.Exists(Path.Combine(Documents, "1offlineClient.xml")));
+
+        // A second Save changes that account's file, not a new row; Save and exit sends it to the update procedure.
+        b.Post(set: new() { ["ShortName"] = name + "X" }, submit: "btnSave");
+        Assert.Contains("<NsdlOfflineAccount_ShortName>" + name + "X</NsdlOfflineAccount_ShortName>", File.ReadAllText(XmlFile(id)));
+        b.Post(submit: "btnSaveDB");
+        Assert.Equal(name + "X|1", Column(id, "ShortName") + "|" + WebForm.Sql($"select count(*) from Trans_NSDLOfflineAccount where NsdlOfflineAccount_ShortName like '{name}%'"));
+    }
+
+    [Fact]
+    public void SaveWithoutABeneficiaryTypeAsksForItAndSavesNothing()
+    {
+        string name = "NBT" + Guid.NewGuid().ToString("N")[..8];
+        var b = WebForm.SignIn().Get(Page + "?id=ADD").Post(set: new() { ["ShortName"] = name }, submit: "btnSave");
+        Assert.Equal(200, (int)b.Response.StatusCode);
+        Assert.Matches("<span id=\"rfvBeneficiaryTypeSubtype\"[^>]*>Select the beneficiary type.</span>", b.Html);
+        Assert.DoesNotContain("display:none", Regex.Match(b.Html, "<span id=\"rfvBeneficiaryTypeSubtype\"[^>]*>").Value);
+        Assert.Equal("0", WebForm.Sql($"select count(*) from Trans_NSDLOfflineAccount where NsdlOfflineAccount_ShortName = '{name}'"));
     }
 
     [Fact]

@@ -50,6 +50,13 @@ public class PayInTests
         var page = Show("2~[Own]");
         Assert.Contains("RecordDisplay('1')", page.Html);
         Assert.DoesNotContain("RecordDisplay('2')", page.Html);
+
+        // A company with no open own account: the list is empty and Show says so too.
+        WebForm.Sql("update Master_DPAccounts set DPAccounts_IsClosed = 'C' where DPAccounts_ID in (1, 2)");
+        try { page = WebForm.Open(Page); }
+        finally { WebForm.Sql("update Master_DPAccounts set DPAccounts_IsClosed = 'O' where DPAccounts_ID in (1, 2)"); }
+        Assert.False(page.Fields.ContainsKey("ddlSourceAc"));
+        Assert.Contains("RecordDisplay('1')", page.Post(submit: "BtnScreen").Html);
     }
 
     [Fact]

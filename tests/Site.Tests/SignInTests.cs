@@ -20,6 +20,21 @@ public class SignInTests
     }
 
     [Fact]
+    public void AfterTheSessionExpiresAPageSignsOffAndDoesNothing()
+    {
+        foreach (var page in new[] { "FXRateEntry.aspx", "OfflineClient/General.aspx?id=ADD" })
+            Assert.Contains("Login.aspx", new WebForm().Get("management/" + page).Url.AbsolutePath);
+        WebForm.Sql("insert into Config_ExchangeFee values (90, 'COR0000001', 99, null, 1, 1, 'G1', 0.0001, '2026-04-01', null, 'Y')");
+        try
+        {
+            foreach (var page in new[] { "ExchangeFee.aspx", "TradingFee.aspx", "TradingFee_DGCX.aspx" })
+                Assert.Contains("Login.aspx", WebForm.Open("management/" + page).Expire().Post("ServiceTaxGrid", "DELETEROW|90").Url.AbsolutePath);
+            Assert.Equal("1", WebForm.Sql("select count(*) from Config_ExchangeFee where ExchangeFee_ID = 90"));
+        }
+        finally { WebForm.Sql("delete from Config_ExchangeFee where ExchangeFee_ID = 90"); }
+    }
+
+    [Fact]
     public void UserWithoutTheRightToAPageIsSentToSignIn()
     {
         var browser = WebForm.SignIn("limited", "limited123");

@@ -12,7 +12,10 @@ namespace Site.Tests;
 public class WebForm
 {
     public static readonly string BaseUrl = Environment.GetEnvironmentVariable("SITE_URL") ?? "http://127.0.0.1:8080/";
-    readonly HttpClient client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(BaseUrl) };
+    readonly CookieContainer cookies = new();
+    readonly HttpClient client;
+
+    public WebForm() => client = new HttpClient(new HttpClientHandler { CookieContainer = cookies }) { BaseAddress = new Uri(BaseUrl) };
 
     public string Html { get; private set; } = "";
     public byte[] Body { get; private set; } = [];
@@ -26,6 +29,13 @@ public class WebForm
     {
         var form = new WebForm().Get("Login.aspx" + (returnPath == null ? "" : "?ReturnUrl=" + Uri.EscapeDataString("/" + returnPath)));
         return form.Post(set: new() { ["txtUser"] = user, ["txtPassword"] = password }, submit: "btnLogin");
+    }
+
+    /// <summary>Drops the session cookie, as when the session has expired; the form keeps its fields.</summary>
+    public WebForm Expire()
+    {
+        foreach (Cookie cookie in cookies.GetAllCookies()) cookie.Expired = true;
+        return this;
     }
 
     public WebForm Get(string path) => Read(client.GetAsync(path).Result);

@@ -55,7 +55,9 @@
         <tr id="trBPID" style="display:none"><td><dxe:ASPxLabel ID="ASPxLabel21" runat="server" Text="Corresponding CM BP ID" /></td>
   <td colspan="3"><asp:TextBox ID="CorrespondingBPID" runat="server" MaxLength="8" /></td></tr>
 <tr><td><dxe:ASPxLabel ID="ASPxLabel13" runat="server" Text="Beneficiary Type / Sub Type" /></td>
-  <td><asp:DropDownList ID="BeneficiaryTypeSubtype" runat="server" /></td>
+  <td><asp:DropDownList ID="BeneficiaryTypeSubtype" runat="server" />
+    <asp:RequiredFieldValidator ID="rfvBeneficiaryTypeSubtype" runat="server" ControlToValidate="BeneficiaryTypeSubtype"
+      InitialValue="0" Display="Dynamic" ErrorMessage="Select the beneficiary type." /></td>
   <td><dxe:ASPxLabel ID="ASPxLabel18" runat="server" Text="Short Name" /></td>
   <td><asp:TextBox ID="ShortName" runat="server" MaxLength="50" /></td></tr>
 <tr><td><dxe:ASPxLabel ID="ASPxLabel16" runat="server" Text="Occupation" /></td>

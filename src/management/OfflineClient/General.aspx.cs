@@ -133,6 +133,10 @@ public partial class management_OfflineClient_General : System.Web.UI.Page
 
     protected void btnSave_Click(object sender, EventArgs e)
     {
+        if (!Page.IsValid)
+        {
+            return;
+        }
         btnSaveDB.Enabled = true;
         if (HttpContext.Current.Session["KeyVal"] != null)
         {
@@ -421,6 +425,7 @@ public partial class management_OfflineClient_General : System.Web.UI.Page
             if (HttpContext.Current.Session["userid"] == null)
             {
                 this.Page.ClientScript.RegisterStartupScript(this.GetType(), "SighOff", "<script>SignOff();</script>");
+                oDBEngine.Call_CheckPageaccessebility(HttpContext.Current.Request.Url.ToString());
             }
             GroupID.Attributes.Add("onkeyup", "CallAjaxGroupID(this,'SearchGroupID',event)");
             BranchID.Attributes.Add("onkeyup", "CallAjaxBranchID(this,'SearchBranchID',event)");
@@ -435,7 +440,10 @@ public partial class management_OfflineClient_General : System.Web.UI.Page
         {
             HttpContext.Current.Session["Edit"] = false;
             OfflineClient_XMLPATH = "../Documents/" + HttpContext.Current.Session["userid"].ToString() + "offlineClient.xml";
-            HttpContext.Current.Session["KeyVal"] = null;
+            if (!IsPostBack)
+            {
+                HttpContext.Current.Session["KeyVal"] = null;
+            }
         }
         else if (Request.QueryString["id"] != null && Request.QueryString["id"] != "ADD")//Edit Page
         {
@@ -942,7 +950,7 @@ public partial class management_OfflineClient_General : System.Web.UI.Page
         }
         catch (Exception a)
         {
-
+            this.Page.ClientScript.RegisterStartupScript(this.GetType(), "LoadError", "<script>alert('The client could not be loaded.');</script>");
         }
         #endregion
     }
