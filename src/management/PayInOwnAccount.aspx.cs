@@ -37,6 +37,7 @@ public partial class management_PayInOwnAccount : System.Web.UI.Page, System.Web
         if (System.Web.HttpContext.Current.Session["userid"] == null)
         {
             Page.ClientScript.RegisterStartupScript(this.GetType(), "SighOff", "<script>SignOff();</script>");
+            oDBEngine.Call_CheckPageaccessebility(HttpContext.Current.Request.Url.ToString());
         }
         if (!IsPostBack)
         {

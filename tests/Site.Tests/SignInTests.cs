@@ -30,6 +30,7 @@ public class SignInTests
             foreach (var page in new[] { "ExchangeFee.aspx", "TradingFee.aspx", "TradingFee_DGCX.aspx" })
                 Assert.Contains("Login.aspx", WebForm.Open("management/" + page).Expire().Post("ServiceTaxGrid", "DELETEROW|90").Url.AbsolutePath);
             Assert.Equal("1", WebForm.Sql("select count(*) from Config_ExchangeFee where ExchangeFee_ID = 90"));
+            Assert.Contains("Login.aspx", WebForm.Open("management/PayInOwnAccount.aspx").Expire().Post(submit: "BtnScreen").Url.AbsolutePath);
         }
         finally { WebForm.Sql("delete from Config_ExchangeFee where ExchangeFee_ID = 90"); }
     }
