@@ -66,6 +66,7 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
 
     protected void BtnSave_Click(object sender, EventArgs e)
     {
+        string savedPath = string.Empty;
         try
         {
             if (MarketStatsSelectFile.FileContent.Length != 0)
@@ -80,7 +81,7 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
                 FilePath = System.IO.Path.GetFullPath(MarketStatsSelectFile.PostedFile.FileName);
                 FileName = Path.ChangeExtension(Path.GetRandomFileName(), ".csv");
                 hdfname.Value = FileName;
-                string savedPath = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName);
+                savedPath = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName);
                 MarketStatsSelectFile.PostedFile.SaveAs(savedPath);
                 FileInfo fi = new FileInfo(savedPath);
 
@@ -138,9 +139,9 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
         }
         catch (Exception)
         {
-            if (File.Exists(Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName)))
+            if (File.Exists(savedPath))
             {
-                File.Delete(Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName));
+                File.Delete(savedPath);
             }
             if (File.Exists(path))
             {
