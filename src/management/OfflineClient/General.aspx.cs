@@ -24,7 +24,7 @@ public partial class management_OfflineClient_General : System.Web.UI.Page
     DataTable dtGroupFrom = new DataTable();
     public string sourceex = "";
     DataSet ds = new DataSet();
-    DataTable Tableau = new DataTable();
+    DataTable OfflineAccountTable = new DataTable();
 
     DataSet EditClientDataSet = new DataSet();
     DataTable EditClient = new DataTable();
@@ -209,7 +209,7 @@ public partial class management_OfflineClient_General : System.Web.UI.Page
     {
         if (id > 0)
         {
-            DataRowCollection myDataRow = Tableau.Rows;
+            DataRowCollection myDataRow = OfflineAccountTable.Rows;
             object[] parameters = { NsdlOfflineAccount_ID, NsdlOfflineAccount_FinYear, NsdlOfflineAccount_CompanyID, NsdlOfflineAccount_DPID,  NsdlOfflineAccount_BranchID, NsdlOfflineAccount_SendBranchAsRef1,
 				NsdlOfflineAccount_GroupID, NsdlOfflineAccount_SendGroupAsRef2,NsdlOfflineAccount_AccountCategory,NsdlOfflineAccount_BeneficiaryType,NsdlOfflineAccount_BeneficiarySubType,
 				NsdlOfflineAccount_ShortName,NsdlOfflineAccount_Occupation,NsdlOfflineAccount_CorrespondingBPID,NsdlOfflineAccount_FirstHolderName,NsdlOfflineAccount_FirstHolderFatherHusbandName,
@@ -238,7 +238,7 @@ public partial class management_OfflineClient_General : System.Web.UI.Page
         }
         else
         {
-            DataRowCollection myDataRow = Tableau.Rows;
+            DataRowCollection myDataRow = OfflineAccountTable.Rows;
             object[] parameters = { NsdlOfflineAccount_FinYear, NsdlOfflineAccount_CompanyID, NsdlOfflineAccount_DPID,  NsdlOfflineAccount_BranchID, NsdlOfflineAccount_SendBranchAsRef1,
 				NsdlOfflineAccount_GroupID, NsdlOfflineAccount_SendGroupAsRef2,NsdlOfflineAccount_AccountCategory,NsdlOfflineAccount_BeneficiaryType,NsdlOfflineAccount_BeneficiarySubType,
 				NsdlOfflineAccount_ShortName,NsdlOfflineAccount_Occupation,NsdlOfflineAccount_CorrespondingBPID,NsdlOfflineAccount_FirstHolderName,NsdlOfflineAccount_FirstHolderFatherHusbandName,
@@ -657,8 +657,7 @@ public partial class management_OfflineClient_General : System.Web.UI.Page
     }
     private DataTable Fetch_GroupType()
     {
-        DataTable dtGroupType = new DataTable();
-        dtGroupType = oDBEngine.GetDataTable("tbl_master_groupMaster", "distinct gpm_type as d,  gpm_type ", (string)null, "gpm_type");
+        DataTable dtGroupType = oDBEngine.GetDataTable("tbl_master_groupMaster", "distinct gpm_type as d,  gpm_type ", null, "gpm_type");
         return dtGroupType;
     }
 
@@ -666,80 +665,80 @@ public partial class management_OfflineClient_General : System.Web.UI.Page
     {
         if (id > 0)
         {
-            Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_ID", typeof(System.String)));
+            OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_ID", typeof(System.String)));
         }
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_FinYear", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_CompanyID", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_DPID", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_BranchID", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_SendBranchAsRef1", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_GroupID", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_SendGroupAsRef2", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_AccountCategory", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_BeneficiaryType", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_BeneficiarySubType", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_ShortName", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_Occupation", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_CorrespondingBPID", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderName", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderFatherHusbandName", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderName", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderFatherHusbandName", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderName", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderFatherHusbandName", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_AddressPreference", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderPAN", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderPAN", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderPAN", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_NomineeGaurdianIndicator", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_NomineeGaurdianName", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_NomineeMinorIndicator", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_MinorNomineeGaurdianName", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_DOBMinor", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_DOBMinorNominee", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_StandingInstruction", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_BankID", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_BankAccountType", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_BenBankAccountNumber", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_RBIReference", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_RBIApprovalDate", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_SEBIRegn", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_TaxDeductionStatus", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_LocalAddPresent", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_BankAddPresent", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_NomGaurdAddPresent", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_MinorNomGaurdAddPresent", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_FornCorrsAddPresent", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderAuthSignatoriesN", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderAuthSignatoriesN", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderAuthSignatoriesN", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_SenderReference1", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_SenderReference2", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderPOAMappingN", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderEmail", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderMobile", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderSMSFacility", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderAuthFlag", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderPANFlag", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderPOAMappingN", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderEmail", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderMobile", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderSMSFacility", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderAuthFlag", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderPANFlag", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderPOAMappingN", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderEmail", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderMobile", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderSMSFacility", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderAuthFlag", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderPANFlag", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_CommodityFlag", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_AuthFlag", typeof(System.String)));
-        Tableau.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderNoNominationFlag", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_FinYear", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_CompanyID", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_DPID", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_BranchID", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_SendBranchAsRef1", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_GroupID", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_SendGroupAsRef2", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_AccountCategory", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_BeneficiaryType", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_BeneficiarySubType", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_ShortName", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_Occupation", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_CorrespondingBPID", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderName", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderFatherHusbandName", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderName", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderFatherHusbandName", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderName", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderFatherHusbandName", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_AddressPreference", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderPAN", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderPAN", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderPAN", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_NomineeGaurdianIndicator", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_NomineeGaurdianName", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_NomineeMinorIndicator", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_MinorNomineeGaurdianName", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_DOBMinor", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_DOBMinorNominee", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_StandingInstruction", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_BankID", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_BankAccountType", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_BenBankAccountNumber", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_RBIReference", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_RBIApprovalDate", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_SEBIRegn", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_TaxDeductionStatus", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_LocalAddPresent", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_BankAddPresent", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_NomGaurdAddPresent", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_MinorNomGaurdAddPresent", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_FornCorrsAddPresent", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderAuthSignatoriesN", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderAuthSignatoriesN", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderAuthSignatoriesN", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_SenderReference1", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_SenderReference2", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderPOAMappingN", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderEmail", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderMobile", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderSMSFacility", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderAuthFlag", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderPANFlag", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderPOAMappingN", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderEmail", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderMobile", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderSMSFacility", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderAuthFlag", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_SecondHolderPANFlag", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderPOAMappingN", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderEmail", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderMobile", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderSMSFacility", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderAuthFlag", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_ThirdHolderPANFlag", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_CommodityFlag", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_AuthFlag", typeof(System.String)));
+        OfflineAccountTable.Columns.Add(new DataColumn("NsdlOfflineAccount_FirstHolderNoNominationFlag", typeof(System.String)));
     }
     private void AddDataToXMLFile()
     {
-        Tableau = ds.Tables.Add();
+        OfflineAccountTable = ds.Tables.Add();
         char[] splitter = { '-' };
         String BeneficiaryTypeData = BeneficiaryTypeSubtype.Text;
         string[] SplittedBeneficiaryTypeData = BeneficiaryTypeData.Split(splitter);
@@ -801,7 +800,7 @@ public partial class management_OfflineClient_General : System.Web.UI.Page
 
                 }
             }
-            Tableau = ds.Tables.Add();
+            OfflineAccountTable = ds.Tables.Add();
             createXMLFileStructure(1);
             addRowsToDataTable(1);
             ds.Tables["NsdlOfflineAccountNew"].WriteXml(Server.MapPath(OfflineClient_XMLPATH));
@@ -830,7 +829,7 @@ public partial class management_OfflineClient_General : System.Web.UI.Page
     }
     private void AddDataFromDBToXMLFile()
     {
-        Tableau = ds.Tables.Add();
+        OfflineAccountTable = ds.Tables.Add();
         createXMLFileStructure(1);
         addRowsToDataTable(1);
         OfflineClient_XMLPATH = "../Documents/NSDLOfflineClientXML/" + HttpContext.Current.Session["userid"].ToString() + "offlineClientID" + GeneratedAccID.ToString() + ".xml";
@@ -854,7 +853,7 @@ public partial class management_OfflineClient_General : System.Web.UI.Page
         int BeneficiaryTypeID = 0, BeneficiarySubTypeID = 0;
 
         #region Offline Client Entry Pannel
-        OfflineClient_XMLPATH = OfflineClient_XMLPATH = "../Documents/NSDLOfflineClientXML/" + Session["userid"].ToString() + "offlineClientID" + ID.ToString() + ".xml";
+        OfflineClient_XMLPATH = "../Documents/NSDLOfflineClientXML/" + Session["userid"].ToString() + "offlineClientID" + ID.ToString() + ".xml";
         try
         {
             if (System.IO.File.Exists(Server.MapPath(OfflineClient_XMLPATH)))
