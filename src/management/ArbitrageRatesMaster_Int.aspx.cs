@@ -96,8 +96,8 @@ public class Management_ArbitrageRatesMaster_Int : System.Web.UI.Page, IRequires
     protected void grid_RowDeleting(object sender, DevExpress.Web.Data.ASPxDataDeletingEventArgs e)
     {
         DBEngine Proc = new DBEngine("");
-        string St_Seg_ID = Convert.ToInt64(e.Keys[0]).ToString();
-        Proc.DeleteValue("Trans_IntArbRates", " IntArbRates_ID=" + St_Seg_ID);
+        string rateId = Convert.ToInt64(e.Keys[0]).ToString();
+        Proc.DeleteValue("Trans_IntArbRates", " IntArbRates_ID=" + rateId);
         e.Cancel = true;
         FillGridView();
         
@@ -106,13 +106,11 @@ public class Management_ArbitrageRatesMaster_Int : System.Web.UI.Page, IRequires
     {
         if (e.RowType != GridViewRowType.Data) return;
         string ID = e.GetValue("IntArbRates_ID").ToString();
-        e.GetValue("ExpiryTo").ToString();
         e.Row.Cells[8].Style.Add("cursor", "hand");
         e.Row.Cells[8].ToolTip = "Click here to Change !";
         e.Row.Cells[8].Attributes.Add("onclick", "javascript:Changestatus('" + ID + "');");
         e.Row.Cells[8].Style.Add("color", "Blue");
         e.Row.Cells[8].Enabled = true;
-        e.Row.Cells[8].Style.Add("color", "Blue");
         e.Row.Cells[9].Enabled = true;
         e.Row.Cells[9].Style.Add("color", "Blue");
     }

@@ -18,8 +18,6 @@ public partial class management_PayInOwnAccount : System.Web.UI.Page, System.Web
     Converter oconverter = new Converter();
     DBEngine oDBEngine = new DBEngine(System.Configuration.ConfigurationManager.AppSettings["DBConnectionDefault"]);
     DataSet ds = new DataSet();
-    DataSet ds1 = new DataSet();
-    ExcelFile objExcel = new ExcelFile();
     public string[] InputName = new string[1];
     public string[] InputType = new string[1];
     public string[] InputValue = new string[1];
@@ -52,7 +50,6 @@ public partial class management_PayInOwnAccount : System.Web.UI.Page, System.Web
         DtTransferDate.EditFormatString = oconverter.GetDateFormat("Date");
         DtTransferDate.Value = Convert.ToDateTime(oDBEngine.GetDate().ToShortDateString());
         DtPayinDate.EditFormatString = oconverter.GetDateFormat("Date");
-        dt = new DataTable();
         dt = oDBEngine.GetDataTable("Master_Settlements ", "settlements_DeliveryPayin", "settlements_exchangesegmentid='" + HttpContext.Current.Session["ExchangeSegmentID"].ToString().Trim().Replace("'", "''") + "' and  Settlements_FinYear='" + HttpContext.Current.Session["LastFinYear"].ToString().Trim().Replace("'", "''") + "' and RTRIM(settlements_Number)='" + Session["LastSettNo"].ToString().Substring(0, 7).ToString().Trim().Replace("'", "''") + "' and RTRIM(settlements_TypeSuffix)='" + Session["LastSettNo"].ToString().Substring(7, 1).ToString().Trim().Replace("'", "''") + "'");
         if (dt.Rows.Count > 0)
         {

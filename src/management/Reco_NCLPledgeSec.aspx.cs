@@ -74,7 +74,6 @@ public partial class management_Reco_NCLPledgeSec : System.Web.UI.Page, System.W
             string ExceFilePath = "";
             string remarks = null;
             string FileNameForData = System.IO.Path.GetFullPath(OFDSelectFile.PostedFile.FileName);
-            string dateString = oDBEngine.GetDate(113).ToString();
 
             string filename = Path.GetFileName(OFDSelectFile.PostedFile.FileName);
             hdnFileName.Value = filename.ToString();
@@ -82,7 +81,6 @@ public partial class management_Reco_NCLPledgeSec : System.Web.UI.Page, System.W
 
             serverpath = Server.MapPath(System.Configuration.ConfigurationManager.AppSettings["SaveCSV"].ToString() + Guid.NewGuid().ToString("N"));
             OFDSelectFile.PostedFile.SaveAs(serverpath);
-            FileInfo fi1 = new FileInfo(serverpath);
 
             strNewPayment = System.IO.Path.Combine(System.Configuration.ConfigurationManager.AppSettings["SaveCSVsql"], Path.GetFileName(serverpath));
             File.Copy(serverpath, strNewPayment, true);

@@ -19,8 +19,6 @@ using System.Web.UI.WebControls.WebParts;
 using DevExpress.Web.ASPxEditors;
 using DevExpress.Web.ASPxGridView;
 using DevExpress.Web.ASPxCallbackPanel;
-using DevExpress.Web.ASPxEditors;
-using DevExpress.Web.ASPxGridView;
 using DevExpress.Web.ASPxPopupControl;
 
 public partial class management_SpreadAccountMapping : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState

@@ -69,16 +69,12 @@ public partial class management_cdslImpSattlement : System.Web.UI.Page,System.We
     {
         try
         {
-            StringBuilder sb = new StringBuilder();
             string empFilename = Path.GetFullPath(OFDSelectFile.PostedFile.FileName);
             string CompleteName = Path.GetFileName(OFDSelectFile.PostedFile.FileName);
             string CsVFile = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + Path.GetRandomFileName());
             CsVFile = Path.ChangeExtension(CsVFile, ".csv");
             OFDSelectFile.PostedFile.SaveAs(CsVFile);
-            FileInfo fi = new FileInfo(CsVFile);
             string csvFile = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], Path.GetFileName(CsVFile));
-            string imgFile = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], "picturepath.csv");
-            csvFile = Path.ChangeExtension(csvFile, ".csv");
 
             File.Copy(CsVFile, csvFile, true);
             if (Session["userid"] != null)

@@ -15,21 +15,13 @@ public partial class management_frmAddEditIFS_TradingEntities : System.Web.UI.Pa
     DBEngine oDBEngine = new DBEngine(ConfigurationSettings.AppSettings["DBConnectionDefault"]);
     string DocID = "";
     string DocementTypeId = "";
-    string strXmlKeyDocCB = "";
     public string pageAccess = "";
-    static int iCount;
-    bool isopen;
-    string bankid = "B";
-    string DPID = "Y";
-    Converter Oconverter = new Converter();
-    string ID = "";
     DataSet ds = new DataSet();
 
     #region Variable
     public string[] InputName = new string[15];
     public string[] InputType = new string[15];
     public string[] InputValue = new string[15];
-    private GenericStoreProcedure objGenericStoreProcedure;
     #endregion
 
     protected void Page_PreInit(object sender, EventArgs e)

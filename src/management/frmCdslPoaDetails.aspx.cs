@@ -1,6 +1,5 @@
 using System;
 using DevExpress.Web.ASPxEditors;
-using System;
 using System.Data;
 using System.Configuration;
 using System.Web;
@@ -9,8 +8,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using EL_Web_Application;

@@ -19,7 +19,6 @@ public class management_frm_INAXClosingRates : System.Web.UI.Page, IRequiresSess
     protected Panel Panelmain;
     protected HtmlForm form1;
 
-    private String FilePath = "";
     DBEngine oDBEngine = new DBEngine("");
     GenericStoreProcedure oGenericStoreProcedure = null;
     GenericMethod oGenericMethod = null;
@@ -53,22 +52,16 @@ public class management_frm_INAXClosingRates : System.Web.UI.Page, IRequiresSess
         oGenericStoreProcedure = new GenericStoreProcedure();
         try
         {
-            Path.GetExtension(OFDSelectFile.FileName);
             Path.GetFullPath(OFDSelectFile.PostedFile.FileName);
-            string path = Path.GetFileName(OFDSelectFile.PostedFile.FileName);
             strSaveLocation = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + Path.ChangeExtension(Path.GetRandomFileName(), ".csv"));
             OFDSelectFile.PostedFile.SaveAs(strSaveLocation);
-            FileInfo PhysicalFilePath = new FileInfo(strSaveLocation);
             filesaveas = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], Path.GetFileName(strSaveLocation));
-            string file = PhysicalFilePath.FullName;
             string[] strSplitArr = new string[3];
             File.Copy(strSaveLocation, filesaveas, true);
             if (OFDSelectFile.HasFile)
             {
 
                 oDBEngine = new DBEngine(ConfigurationManager.AppSettings["DBConnectionDefault"]);
-                oGenericStoreProcedure = new GenericStoreProcedure();
-                oGenericMethod = new GenericMethod();
                 if (Session["userid"] != null)
                 {
 

@@ -23,11 +23,9 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
 
 
 
-    DataTable dt1 = new DataTable();
-    FileInfo FIICXCSV;
     private string FilePath = "";
     DBEngine oDBEngine = new DBEngine(string.Empty);
-    private string path, path1, FileName, s, time, cannotParse;
+    private string path, FileName;
 
     #endregion
 
@@ -72,28 +70,19 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
             if (MarketStatsSelectFile.FileContent.Length != 0)
             {
                 path = string.Empty;
-                path1 = string.Empty;
                 FileName = string.Empty;
-                s = string.Empty;
-                time = string.Empty;
-                cannotParse = string.Empty;
-                TransctionDescription td = new TransctionDescription();
                 FilePath = System.IO.Path.GetFullPath(MarketStatsSelectFile.PostedFile.FileName);
                 FileName = Path.ChangeExtension(Path.GetRandomFileName(), ".csv");
                 hdfname.Value = FileName;
                 savedPath = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName);
                 MarketStatsSelectFile.PostedFile.SaveAs(savedPath);
-                FileInfo fi = new FileInfo(savedPath);
 
                 path = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], FileName);
-                FIICXCSV = new FileInfo(savedPath);
                 File.Copy(savedPath, path, true);
 
                 ClearArray();
 
                 #region Importing NSCCL Margin Report FO
-                
-                DBEngine DB = new DBEngine(ConfigurationSettings.AppSettings["DBConnectionDefault"]);
 
                 InputName[0] = "COMPANY_ID";
                 InputName[1] = "SegmentId";
@@ -168,26 +157,17 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
         {
             File.Delete(Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName));
             path = string.Empty;
-            path1 = string.Empty;
             FileName = string.Empty;
-            s = string.Empty;
-            time = string.Empty;
-            cannotParse = string.Empty;
-            TransctionDescription td = new TransctionDescription();
             FileName = Path.GetFileName(hdfname.Value);
             string savedPath = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName);
             MarketStatsSelectFile.PostedFile.SaveAs(savedPath);
-            FileInfo fi = new FileInfo(savedPath);
 
             path = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], FileName);
-            FIICXCSV = new FileInfo(savedPath);
             File.Copy(savedPath, path, true);
 
             ClearArray();
 
             #region Importing NSCCL Margin Report FO
-
-            DBEngine DB = new DBEngine(ConfigurationSettings.AppSettings["DBConnectionDefault"]);
 
             InputName[0] = "COMPANY_ID";
             InputName[1] = "SegmentId";
