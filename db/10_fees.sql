@@ -1,4 +1,4 @@
--- Fee and rate masters (issue 8): ArbitrageRatesMaster_Int, ExchangeFee, TradingFee, TradingFee_DGCX.
+-- Fee and rate masters: ArbitrageRatesMaster_Int, ExchangeFee, TradingFee, TradingFee_DGCX.
 -- Segments are tbl_master_companyExchange.exch_internalId: 2 is the demo user's (NSE-FO of COR0000001),
 -- 1 (NSE-CM) the other one, whose rows must not show on the demo user's pages.
 create table Trans_IntArbRates (IntArbRates_ID int primary key, IntArbRates_ExchangeSegmentID int, IntArbRates_Date timestamp,

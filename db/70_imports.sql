@@ -1,4 +1,4 @@
--- Imports of clearing and depository files (issue 14): cdslImpSattlement, frm_NSCCLMarginFO,
+-- Imports of clearing and depository files: cdslImpSattlement, frm_NSCCLMarginFO,
 -- frm_INAXClosingRates, Reco_NCLPledgeSec. Each procedure reads its file server-side (pg_read_file) from
 -- the absolute path the page hands in (SaveCSVsql). Files are plain CSV: a header line (skipped), then
 -- one record a line, fields separated by commas, not quoted; blank lines and CR line ends are ignored.

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 namespace Site.Tests;
 
 /// <summary>
-/// Issue 8: the fee and rate master lists, signed in as the demo user (segment exch_internalId 2; db/10_fees.sql).
+/// The fee and rate master lists, signed in as the demo user (segment exch_internalId 2; db/10_fees.sql).
 /// Rows deleted here are used by no other test: rate 3, exchange fee 13, trading fees 23 (TradingFee) and 24 (DGCX).
 /// </summary>
 public class FeePagesTests

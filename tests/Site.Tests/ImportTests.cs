@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 
 namespace Site.Tests;
 
-/// <summary>The four imports (issue 14): each takes a sample file of tests/data/ through its page.</summary>
+/// <summary>The four imports: each takes a sample file of tests/data/ through its page.</summary>
 public class ImportTests
 {
     static byte[] Data(string name) => File.ReadAllBytes(Path.Combine(WebForm.Root(), "tests", "data", name));

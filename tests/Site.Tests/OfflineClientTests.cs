@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 
 namespace Site.Tests;
 
-/// <summary>The NSDL offline client's General tab (issue 10): add through the XML file and the insert
+/// <summary>The NSDL offline client's General tab: add through the XML file and the insert
 /// procedure, then edit the file and send it to the update procedure.</summary>
 public class OfflineClientTests
 {

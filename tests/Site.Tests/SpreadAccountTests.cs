@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 
 namespace Site.Tests;
 
-/// <summary>SpreadAccountMapping (issue 12), with the contacts and mappings of db/50_spread.sql. Each test
+/// <summary>SpreadAccountMapping, with the contacts and mappings of db/50_spread.sql. Each test
 /// changes only the mappings of its own contacts.</summary>
 public class SpreadAccountTests
 {
