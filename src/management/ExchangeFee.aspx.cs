@@ -102,9 +102,9 @@ public partial class management_ExchangeFee : System.Web.UI.Page, System.Web.Ses
     protected void ServiceTaxGrid_CommandButtonInitialize(object sender, ASPxGridViewCommandButtonEventArgs e)
     {
         int key = e.VisibleIndex;
-        string a;
-        a = ServiceTaxGrid.GetRowValues(key, "ExchangeFee_DateTo").ToString();
-        if (a != "")
+        string dateTo;
+        dateTo = ServiceTaxGrid.GetRowValues(key, "ExchangeFee_DateTo").ToString();
+        if (dateTo != "")
         {
             e.Enabled = false;
         }

@@ -151,9 +151,9 @@ public partial class management_FXCoversionMarginRateEntry : System.Web.UI.Page,
             }
             Dt.AcceptChanges();
 
-            string[] strHeaderAlignLeftRight = { "V", "V", "V", "V", "V", "D", "V" };
-            string[] strColumnWidthRs = { "50", "50", "50", "50", "50", "20,8", "50" };
-            string[] strColumnWidthSNo = { "10", "10", "20", "15", "15", "15", "15" };
+            string[] strColumnTypes = { "V", "V", "V", "V", "V", "D", "V" };
+            string[] strColumnSizes = { "50", "50", "50", "50", "50", "20,8", "50" };
+            string[] strColumnWidths = { "10", "10", "20", "15", "15", "15", "15" };
             string systemdate = oDBEngine.GetDate(113).ToString();
             string newdate = systemdate.Replace(":", "");
             newdate = newdate.Replace(" ", "");
@@ -162,7 +162,7 @@ public partial class management_FXCoversionMarginRateEntry : System.Web.UI.Page,
 
             string filePath = "~/Documents/";
             string[] Details = { systemdate, "", "FX Coversion Margin Rate" };
-            exlexp.ExportToExcel(strHeaderAlignLeftRight, strColumnWidthRs, strColumnWidthSNo, Dt, Server.MapPath(filePath),ExcelVersion, FileName, Details, null);
+            exlexp.ExportToExcel(strColumnTypes, strColumnSizes, strColumnWidths, Dt, Server.MapPath(filePath),ExcelVersion, FileName, Details, null);
 
             #endregion
 

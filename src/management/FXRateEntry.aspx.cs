@@ -415,9 +415,9 @@ public partial class management_FXRateEntry : System.Web.UI.Page, System.Web.Ses
             }
             Dt.AcceptChanges();
 
-            string[] HeaderCaption = { "V", "V", "V", "V", "D", "V", "V", "V" };
-            string[] Attributes = { "50", "50", "50", "50", "20,8", "50", "50", "50" };
-            string[] ColumnType = { "10", "20", "15", "15", "15", "15", "10", "20" };
+            string[] ColumnTypes = { "V", "V", "V", "V", "D", "V", "V", "V" };
+            string[] ColumnSizes = { "50", "50", "50", "50", "20,8", "50", "50", "50" };
+            string[] ColumnWidths = { "10", "20", "15", "15", "15", "15", "10", "20" };
             string CurrDate = (oDBEngine.GetDate(113)).ToString();
             string FileName = CurrDate.Replace(":", "");
             FileName = FileName.Replace(" ", "");
@@ -428,7 +428,7 @@ public partial class management_FXRateEntry : System.Web.UI.Page, System.Web.Ses
             TStructDef[1] = "";
             TStructDef[2] = "FX Currency Rate";
 
-            Gem.ExportToExcel(HeaderCaption, Attributes, ColumnType, Dt, Server.MapPath(FilePath), ExcelVersion, FileName, TStructDef, null);
+            Gem.ExportToExcel(ColumnTypes, ColumnSizes, ColumnWidths, Dt, Server.MapPath(FilePath), ExcelVersion, FileName, TStructDef, null);
         }
     }
 

@@ -241,7 +241,7 @@ public partial class management_PayInOwnAccount : System.Web.UI.Page, System.Web
             }
         }
 
-        string path = oconverter.ConvertDataTableToXML(dtInstruction);
+        string instructionXml = oconverter.ConvertDataTableToXML(dtInstruction);
         string strConnection = ConfigurationManager.AppSettings["DBConnectionDefault"];
         using (SqlConnection con = new SqlConnection(strConnection))
         {
@@ -249,7 +249,7 @@ public partial class management_PayInOwnAccount : System.Web.UI.Page, System.Web
             con.Open();
             SqlCommand cmd = new SqlCommand("DeliveryProcessingPayInOwnAccount", con);
             cmd.CommandType = CommandType.StoredProcedure;
-            cmd.Parameters.AddWithValue("@PayInOwnAccount", path);
+            cmd.Parameters.AddWithValue("@PayInOwnAccount", instructionXml);
             cmd.Parameters.AddWithValue("@Finyear", Session["LastFinYear"].ToString().Trim());
             cmd.Parameters.AddWithValue("@compID", Session["LastCompany"].ToString().Trim());
             cmd.Parameters.AddWithValue("@segmentid", Session["usersegid"].ToString().Trim());

@@ -64,7 +64,7 @@ public partial class management_Reco_NCLPledgeSec : System.Web.UI.Page, System.W
 
     protected void BtnGenerate_Click(object sender, EventArgs e)
     {
-        string serverpath = "", strNewPayment = "";
+        string serverpath = "", importPath = "";
         try
         {
             DataTable dt = new DataTable();
@@ -82,12 +82,12 @@ public partial class management_Reco_NCLPledgeSec : System.Web.UI.Page, System.W
             serverpath = Server.MapPath(System.Configuration.ConfigurationManager.AppSettings["SaveCSV"].ToString() + Guid.NewGuid().ToString("N"));
             OFDSelectFile.PostedFile.SaveAs(serverpath);
 
-            strNewPayment = System.IO.Path.Combine(System.Configuration.ConfigurationManager.AppSettings["SaveCSVsql"], Path.GetFileName(serverpath));
-            File.Copy(serverpath, strNewPayment, true);
-            File.AppendAllText(strNewPayment, "aa");
+            importPath = System.IO.Path.Combine(System.Configuration.ConfigurationManager.AppSettings["SaveCSVsql"], Path.GetFileName(serverpath));
+            File.Copy(serverpath, importPath, true);
+            File.AppendAllText(importPath, "aa");
 
             string fileXtn = Session["userlastsegment"].ToString();
-            hdnPath.Value = strNewPayment;
+            hdnPath.Value = importPath;
             importstatus.Text = "";
             if (System.Web.HttpContext.Current.Session["userid"] != null)
             {
@@ -108,7 +108,7 @@ public partial class management_Reco_NCLPledgeSec : System.Web.UI.Page, System.W
                     using (SqlDataAdapter sqlDa = new SqlDataAdapter("Reco_NCLPledgeSecurities", con))
                     {
 
-						sqlDa.SelectCommand.Parameters.AddWithValue("@FilePath", strNewPayment.ToString().Trim());
+						sqlDa.SelectCommand.Parameters.AddWithValue("@FilePath", importPath.ToString().Trim());
 						sqlDa.SelectCommand.Parameters.AddWithValue("@CreateUser", HttpContext.Current.Session["userid"]);
                         sqlDa.SelectCommand.CommandType = CommandType.StoredProcedure;
                         sqlDa.SelectCommand.CommandTimeout = 0;
@@ -128,21 +128,21 @@ public partial class management_Reco_NCLPledgeSec : System.Web.UI.Page, System.W
                         {
                             File.Delete(serverpath);
                         }
-                        if (File.Exists(strNewPayment))
+                        if (File.Exists(importPath))
                         {
-                            File.Delete(strNewPayment);
+                            File.Delete(importPath);
                         }
 
                         GenericExcelExport objData = new GenericExcelExport();
 
                         if (csvData.Rows.Count > 0)
                         {
-                            string[] ColList, Headertext, width;
-                            ColList = new[] { "V", "V", "V", "V", "V","I","I","I","I","I","I","I","I","I"};
-                            Headertext = new[] { "150", "30", "100", "150", "30", "30", "30", "30", "30", "30", "30", "30", "30", "30" };
-                            width = new[] { "40", "16", "20", "40", "16", "20", "20", "20", "20", "20", "20", "20", "20", "20" };
+                            string[] ColumnTypes, ColumnSizes, ColumnWidths;
+                            ColumnTypes = new[] { "V", "V", "V", "V", "V","I","I","I","I","I","I","I","I","I"};
+                            ColumnSizes = new[] { "150", "30", "100", "150", "30", "30", "30", "30", "30", "30", "30", "30", "30", "30" };
+                            ColumnWidths = new[] { "40", "16", "20", "40", "16", "20", "20", "20", "20", "20", "20", "20", "20", "20" };
 
-                            objData.ExportToExcel(ColList, Headertext, width, csvData, Server.MapPath(ExceFilePath), "2007", FileName, values, null);
+                            objData.ExportToExcel(ColumnTypes, ColumnSizes, ColumnWidths, csvData, Server.MapPath(ExceFilePath), "2007", FileName, values, null);
                         }
                         else
                         {
@@ -163,9 +163,9 @@ public partial class management_Reco_NCLPledgeSec : System.Web.UI.Page, System.W
             {
                 File.Delete(serverpath);
             }
-            if (File.Exists(strNewPayment))
+            if (File.Exists(importPath))
             {
-                File.Delete(strNewPayment);
+                File.Delete(importPath);
             }
         }
     }

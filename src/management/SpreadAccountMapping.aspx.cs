@@ -181,18 +181,18 @@ public partial class management_SpreadAccountMapping : System.Web.UI.Page, Syste
                 // name.
                 string[] fieldValues = new string[] { txtCustomer_hidden.Value, txtLinkedAccount_hidden.Value, drpStatus.SelectedValue, Session["usersegid"].ToString(), "add", Session["UserID"].ToString() };
                 string[] fieldSize = new string[] { "1000", "200", "5", "5", "10", "" };
-                int Count = SQLProcedures.Execute_Return_StoreProcedure("Insert_SpreadAccountMapping", fieldNames, fieldTypes, fieldValues, fieldSize);
+                int returnCode = SQLProcedures.Execute_Return_StoreProcedure("Insert_SpreadAccountMapping", fieldNames, fieldTypes, fieldValues, fieldSize);
                 // Return codes: 2 means saved, 1 means it already exists, 3 means the account is
                 // already mapped; any other value, 0 included, is reported as a failure.
-                if (Count == 2)
+                if (returnCode == 2)
                 {
                     CbpAddSpreadAccounts.JSProperties["cpIsInsert"] = "Successfully Saved";
                 }
-                else if(Count==1)
+                else if(returnCode==1)
                 {
                     CbpAddSpreadAccounts.JSProperties["cpIsInsert"] = "Already Exists";
                 }
-                else if (Count == 3)
+                else if (returnCode == 3)
                 {
                     CbpAddSpreadAccounts.JSProperties["cpIsInsert"] = "Account Is Already Mapped";
                 }
@@ -240,17 +240,17 @@ public partial class management_SpreadAccountMapping : System.Web.UI.Page, Syste
             string[] fieldTypes = new string[] { "V", "V", "V", "V", "V", "I", "I" };
             string[] fieldValues = new string[] { txtCustomer_hidden.Value, txtLinkedAccount_hidden.Value, drpStatus.SelectedValue, Session["usersegid"].ToString(), "edit", fields[1], Session["UserID"].ToString() };
             string[] fieldSize = new string[] { "1000",  "200", "5", "5", "10", "", "" };
-            int Count=SQLProcedures.Execute_Return_StoreProcedure("Insert_SpreadAccountMapping", fieldNames, fieldTypes, fieldValues, fieldSize);
+            int returnCode=SQLProcedures.Execute_Return_StoreProcedure("Insert_SpreadAccountMapping", fieldNames, fieldTypes, fieldValues, fieldSize);
             // Uses the same return codes as Save; only the success text differs.
-            if (Count == 2)
+            if (returnCode == 2)
             {
                 CbpAddSpreadAccounts.JSProperties["cpIsInsert"] = "Successfully Updated";
             }
-            else if (Count == 1)
+            else if (returnCode == 1)
             {
                 CbpAddSpreadAccounts.JSProperties["cpIsInsert"] = "Already Exists";
             }
-            else if (Count == 3)
+            else if (returnCode == 3)
             {
                 CbpAddSpreadAccounts.JSProperties["cpIsInsert"] = "Account Is Already Mapped";
             }

@@ -95,9 +95,9 @@ public partial class management_TradingFee : System.Web.UI.Page, System.Web.Sess
     protected void ServiceTaxGrid_CommandButtonInitialize(object sender, ASPxGridViewCommandButtonEventArgs e)
     {
         int key = e.VisibleIndex;
-        string a;
-        a = ServiceTaxGrid.GetRowValues(key, "TradingFee_DateTo").ToString();
-        if (a != "")
+        string dateTo;
+        dateTo = ServiceTaxGrid.GetRowValues(key, "TradingFee_DateTo").ToString();
+        if (dateTo != "")
         {
             e.Enabled = false;
         }

@@ -71,12 +71,12 @@ public partial class management_cdslImpSattlement : System.Web.UI.Page,System.We
         {
             string empFilename = Path.GetFullPath(OFDSelectFile.PostedFile.FileName);
             string CompleteName = Path.GetFileName(OFDSelectFile.PostedFile.FileName);
-            string CsVFile = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + Path.GetRandomFileName());
-            CsVFile = Path.ChangeExtension(CsVFile, ".csv");
-            OFDSelectFile.PostedFile.SaveAs(CsVFile);
-            string csvFile = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], Path.GetFileName(CsVFile));
+            string savedFile = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + Path.GetRandomFileName());
+            savedFile = Path.ChangeExtension(savedFile, ".csv");
+            OFDSelectFile.PostedFile.SaveAs(savedFile);
+            string csvFile = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], Path.GetFileName(savedFile));
 
-            File.Copy(CsVFile, csvFile, true);
+            File.Copy(savedFile, csvFile, true);
             if (Session["userid"] != null)
             {
                 using (SqlConnection myconnection = new SqlConnection(WebConfigurationManager.AppSettings["DBConnectionDefault"]))
@@ -120,9 +120,9 @@ public partial class management_cdslImpSattlement : System.Web.UI.Page,System.We
             {
                 File.Delete(csvFile);
             }
-            if (File.Exists(CsVFile))
+            if (File.Exists(savedFile))
             {
-                File.Delete(CsVFile);
+                File.Delete(savedFile);
             }
         }
         catch (Exception ex)

@@ -28,8 +28,8 @@ public partial class management_frmAddEditIFS_TradingEntities : System.Web.UI.Pa
     {
         if (!IsPostBack)
         {
-          string Path=HttpContext.Current.Request.Url.ToString();  
-          oDBEngine.Call_CheckPageaccessebility(Path);
+          string url=HttpContext.Current.Request.Url.ToString();  
+          oDBEngine.Call_CheckPageaccessebility(url);
         }
     }
 

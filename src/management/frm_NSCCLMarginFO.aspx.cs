@@ -35,8 +35,8 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
     {
         if (!IsPostBack)
         {
-            string Path = HttpContext.Current.Request.Url.ToString();
-          oDBEngine.Call_CheckPageaccessebility(Path);
+            string url = HttpContext.Current.Request.Url.ToString();
+          oDBEngine.Call_CheckPageaccessebility(url);
         }
     }
 

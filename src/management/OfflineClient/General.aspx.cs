@@ -100,7 +100,7 @@ public partial class management_OfflineClient_General : System.Web.UI.Page
     string NsdlOfflineAccount_AuthFlag = string.Empty;
     string NsdlOfflineAccount_FirstHolderNoNominationFlag = string.Empty;
     int GeneratedAccID;
-    int ID;
+    int AccountID;
     #endregion
 
     #region function : Adding Data to Dataset.
@@ -449,15 +449,15 @@ public partial class management_OfflineClient_General : System.Web.UI.Page
         {
             HttpContext.Current.Session["Edit"] = true;
             HttpContext.Current.Session["KeyVal"] = null;
-            ID = Convert.ToInt32(Request.QueryString["id"]);
-            HttpContext.Current.Session["KeyVal"] = ID;
+            AccountID = Convert.ToInt32(Request.QueryString["id"]);
+            HttpContext.Current.Session["KeyVal"] = AccountID;
         }
         if (HttpContext.Current.Session["KeyVal"] != null)
         {
-            ID = Convert.ToInt32(HttpContext.Current.Session["KeyVal"]);
+            AccountID = Convert.ToInt32(HttpContext.Current.Session["KeyVal"]);
             if (!this.Page.IsPostBack)
             {
-                ValueAllocationFromXML(ID);
+                ValueAllocationFromXML(AccountID);
             }
         }
 
@@ -473,7 +473,7 @@ public partial class management_OfflineClient_General : System.Web.UI.Page
     #region function : to Save data in the database.
     public void SaveDB()
     {
-        HttpContext.Current.Session["KeyVal"] = ID;
+        HttpContext.Current.Session["KeyVal"] = AccountID;
         using (SqlConnection myConnection = new SqlConnection(ConfigurationManager.AppSettings["DBConnectionDefault"]))
         {
             if (myConnection.State == System.Data.ConnectionState.Open)
