@@ -124,15 +124,6 @@ public partial class management_Reco_NCLPledgeSec : System.Web.UI.Page, System.W
                         csvData = dt.Copy();
                         csvData.AcceptChanges();
 
-                        if (File.Exists(serverpath))
-                        {
-                            File.Delete(serverpath);
-                        }
-                        if (File.Exists(importPath))
-                        {
-                            File.Delete(importPath);
-                        }
-
                         GenericExcelExport objData = new GenericExcelExport();
 
                         if (csvData.Rows.Count > 0)

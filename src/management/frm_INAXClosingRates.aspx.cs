@@ -97,15 +97,6 @@ public class management_frm_INAXClosingRates : System.Web.UI.Page, IRequiresSess
                         }
                     }
                 }
-
-                if (File.Exists(strSaveLocation))
-                {
-                    File.Delete(strSaveLocation);
-                }
-                if (File.Exists(filesaveas))
-                {
-                    File.Delete(filesaveas);
-                }
             }
         }
         catch (Exception)

@@ -70,7 +70,6 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
             if (MarketStatsSelectFile.FileContent.Length != 0)
             {
                 path = string.Empty;
-                FileName = string.Empty;
                 FilePath = System.IO.Path.GetFullPath(MarketStatsSelectFile.PostedFile.FileName);
                 FileName = Path.ChangeExtension(Path.GetRandomFileName(), ".csv");
                 hdfname.Value = FileName;
@@ -105,18 +104,6 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
 
                 SQLProcedures.SelectProcedureArr("[Import_NSCCL_MarginReportFO]", InputName, InputType, InputValue);
 
-
-
-                if (File.Exists(savedPath))
-                {
-                    File.Delete(savedPath);
-                }
-
-                if (File.Exists(path))
-                {
-                    File.Delete(path);
-                }
-
                 #endregion
                 this.Page.ClientScript.RegisterStartupScript(this.GetType(), "PageScript", "<script language='javascript'>alert('File Imported Successfully!');</script>");
             }
@@ -128,6 +115,10 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
         }
         catch (Exception)
         {
+            this.Page.ClientScript.RegisterStartupScript(this.GetType(), "PageScript", "<script language='javascript'>alert('Error importing. Please try again');</script>");
+        }
+        finally
+        {
             if (File.Exists(savedPath))
             {
                 File.Delete(savedPath);
@@ -136,7 +127,6 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
             {
                 File.Delete(path);
             }
-            this.Page.ClientScript.RegisterStartupScript(this.GetType(), "PageScript", "<script language='javascript'>alert('Error importing. Please try again');</script>");
         }
     }
 
@@ -157,8 +147,6 @@ public partial class management_frm_NSCCLMarginFO : System.Web.UI.Page, System.W
         {
             File.Delete(Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName));
             path = string.Empty;
-            FileName = string.Empty;
-            FileName = Path.GetFileName(hdfname.Value);
             string savedPath = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName);
             MarketStatsSelectFile.PostedFile.SaveAs(savedPath);
 
